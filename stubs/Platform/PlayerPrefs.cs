@@ -1,0 +1,15 @@
+// Stand-in for the engine's PlayerPrefs: settings kept in memory.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, object> mValues = new Dictionary<string, object>();
+
+        public static void SetInt(string key, int value) { mValues[key] = value; }
+        public static int GetInt(string key, int defaultValue = 0) { return mValues.ContainsKey(key) ? (int)mValues[key] : defaultValue; }
+        public static bool HasKey(string key) { return mValues.ContainsKey(key); }
+        public static void DeleteAll() { mValues.Clear(); }
+    }
+}
