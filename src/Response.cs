@@ -3,12 +3,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CyroNor;
-using CyroNor.Double;
-using CyroNor.TL;
 using CyroNor.Utils;
 using CyroNor.TunerLife;
 using CyroNor.TunerLife.Net;
-using CyroNor.TunerLife.Tutorial;
 using CyroNor.Analytics;
 using CyroNor.Social;
 
@@ -348,6 +345,7 @@ public class Response : ServerEventQueueMonoBehaviour
 			break;
 
 			case "user.login":
+				GameEventDispatcher.GameEvent(ClientEvent.ResponseUserLogin);
 				if(data.HasMember("chatHost") || data.HasMember("tutorialStage"))
 				{
 					userLogin = DataClass.Parse<DC_UserLogin>(data);

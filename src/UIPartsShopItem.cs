@@ -45,7 +45,7 @@ public class UIPartsShopItem : MonoBehaviour
             }
             else
             {
-                price = TextUtil.GetPriceUpgrade(part.attrs);
+                price = TextUtil.GetPriceUpgrade(part.attrs, 0);
             }
         }
         else

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using CyroNor;
+using CyroNor.TunerLife;
 
 /// <summary>
 /// One carousel entry; Update scales, offsets and fades it by its distance from the centre.

@@ -4,8 +4,6 @@ using CyroNor.TunerLife;
 using CyroNor.Analytics;
 using CyroNor;
 using CyroNor.Utils;
-using CyroNor.Utils.Encodings._64;
-using CyroNor.Social.Odnoklassniki;
 
 namespace CyroNor
 {
@@ -41,7 +39,7 @@ namespace CyroNor
 			// On Odnoklassniki the window closes and the auth prompt opens instead of sharing;
 			// other networks go through the VK album check, which gets SharePhoto as its
 			// continuation.
-			if(CyroNor.Social.SocialNetwork.NetworkType.Equals(CyroNor.Social.SocialNetwork.Network.ODNOKLASSNIKI))
+			if(CyroNor.Social.SocialNetwork.NetworkType.Equals(CyroNor.Social.SocialNetworkType.OkWeb))
 			{
 				Hide();
                 SocialAuthNeededWindow.Show();

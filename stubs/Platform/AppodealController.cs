@@ -1,4 +1,4 @@
-// Stand-in for the ad SDK: one rewarded video is loaded at a time; showing it calls back once watched.
+// Stand-in for the ad SDK: a rewarded video is loaded; showing it calls back as watched.
 using System;
 
 public class AppodealController
@@ -7,10 +7,7 @@ public class AppodealController
 
     public static void ShowRewardedVideo(Action onWatched)
     {
-        if (!AdsAvailable)
-            return;
-        AdsAvailable = false;
-        onWatched();
-        AdsAvailable = true;
+        if (AdsAvailable)
+            onWatched();
     }
 }

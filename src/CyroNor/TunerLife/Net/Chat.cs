@@ -4,6 +4,7 @@ using CyroNor.TunerLife.Net;
 using System;
 using System.Collections;
 using System.Text.RegularExpressions;
+using UnityEngine;
 
 namespace CyroNor.TunerLife.Net
 {

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace CyroNor
+{
+    public class DataImage
+    {
+        public string url;
+        public Texture2D texture;
+    }
+}

@@ -1,0 +1,52 @@
+using System.Collections;
+
+namespace CyroNor.Social
+{
+    /// <summary>
+    /// The social network the game runs inside. The program that hosts the game hands in the
+    /// Provider; its answers reach the listeners of the events below as DataEventArgs.
+    /// </summary>
+    public abstract class SocialNetwork
+    {
+        public delegate void SocNetEventHandler(DataEventArgs e);
+
+        public static SocialNetwork Provider;
+
+        public static SocNetEventHandler FriendsEvent;
+        public static SocNetEventHandler ApplicationFriendsEvent;
+        public static SocNetEventHandler InvitableFriendsEvent;
+        public static SocNetEventHandler ProfilesEvent;
+        public static SocNetEventHandler WallPostEvent;
+        public static SocNetEventHandler UsersInvitedEvent;
+        public static SocNetEventHandler UsersRequestSentEvent;
+        public static SocNetEventHandler ErrorEvent;
+
+        public static SocialNetworkType NetworkType
+        {
+            get { return Provider == null ? SocialNetworkType.None : Provider.Type; }
+        }
+
+        public static void RequestProfiles(params string[] ids)
+        {
+            Provider.OnRequestProfiles(ids);
+        }
+
+        public abstract SocialNetworkType Type { get; }
+
+        public abstract SocialUserProfile CurrentUser { get; }
+
+        public abstract void RequestAppFriends();
+
+        protected abstract void OnRequestProfiles(string[] ids);
+
+        /// <summary>Raises a handler with the profiles, or another result, under "data".</summary>
+        protected static void Dispatch(SocNetEventHandler handler, string name, object value)
+        {
+            if (handler == null)
+                return;
+            ExpandoObject data = new ExpandoObject();
+            data[name] = value;
+            handler(new DataEventArgs(data));
+        }
+    }
+}

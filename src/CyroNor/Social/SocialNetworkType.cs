@@ -1,0 +1,9 @@
+namespace CyroNor.Social
+{
+    public enum SocialNetworkType
+    {
+        None,
+        VkWeb,
+        OkWeb,
+    }
+}

@@ -1,0 +1,7 @@
+public enum GarageSceneType
+{
+    Main,
+    Chat,
+    Styling,
+    Try,
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>Joins a game account to the social network account it was linked to.</summary>
+public class MergeAccounts
+{
+    public static void ShowLoginScreen()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,6 @@
+public enum StylingState
+{
+    Paints,
+    Disks,
+    Vinyls,
+}
