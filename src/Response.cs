@@ -120,8 +120,8 @@ public class Response : ServerEventQueueMonoBehaviour
 			Debug.Log(("waitCommand = " + waitCommand + " is not empty. Received: " + com).SetFormating("color:#006400;style:b"));
 			bufferCommands.Add(data);
 
-			if(RunCommandFromBuffer(waitCommand))
-				return;
+			RunCommandFromBuffer(waitCommand);
+			return;
 		}
 
 		string comName = com;

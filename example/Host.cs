@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using CyroNor.Social;
+using Services;
+
+namespace Example
+{
+    /// <summary>Plays the engine's part: starts the servers on loopback and registers the scenes and prefabs.</summary>
+    public static class Host
+    {
+        public static GameServer Game;
+        public static ResourceServer Resources;
+
+        public static void Start()
+        {
+            Game = new GameServer();
+            Game.Start(0);
+            Resources = new ResourceServer();
+            Resources.Start(0);
+            SocialNetwork.Provider = new StandInSocialNetwork(Game.World, Resources.Address);
+            SceneManager.Register("Main", MainScene.Build);
+        }
+
+        public static void Stop()
+        {
+            Engine.Clear();
+            Game.Stop();
+            Resources.Stop();
+        }
+
+        /// <summary>Adds a new object with the component T under parent.</summary>
+        public static T Add<T>(string name, Transform parent) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            if (parent != null)
+                go.transform.SetParent(parent);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>The app object carrying MainApp, set to the servers' addresses.</summary>
+        public static GameObject App()
+        {
+            GameObject app = new GameObject("App");
+            app.SetActive(false);
+            MainApp main = app.AddComponent<MainApp>();
+            main.serverHost = "127.0.0.1";
+            main.serverPort = Game.Port;
+            main.resourceServerAddress = Resources.Address;
+            main.clientServerAddress = Resources.Address;
+            main.uploadServerAddress = Resources.Address;
+            main.locale = "en";
+            return app;
+        }
+    }
+}

@@ -1,0 +1,289 @@
+// Stand-in for the game server: TCP on loopback, one JSON object a line each way, the state of
+// world.json kept in memory and changed by the commands the clients send.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CyroNor;
+using CyroNor.TunerLife.Net;
+
+namespace Services
+{
+    public class GameServer
+    {
+        public class Session
+        {
+            public ExpandoObject player;
+            public StreamWriter writer;
+            public string appPrizesToken;
+        }
+
+        public ExpandoObject World;
+        public List<ExpandoObject> Received = new List<ExpandoObject>();
+        public int Port { get; private set; }
+
+        private TcpListener mListener;
+        private List<Session> mSessions = new List<Session>();
+
+        public GameServer(string worldPath = null)
+        {
+            World = ExpandoObject.Parse(File.ReadAllText(worldPath ?? Path.Combine(AppContext.BaseDirectory, "world.json")));
+        }
+
+        public void Start(int port = 0)
+        {
+            mListener = new TcpListener(IPAddress.Loopback, port);
+            mListener.Start();
+            Port = ((IPEndPoint)mListener.LocalEndpoint).Port;
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            mListener.Stop();
+            lock (mSessions)
+                foreach (Session session in mSessions)
+                    session.writer.BaseStream.Close();
+        }
+
+        private void AcceptLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = mListener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException)
+            {
+            }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            Session session = new Session();
+            NetworkStream stream = client.GetStream();
+            session.writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
+            lock (mSessions)
+                mSessions.Add(session);
+            try
+            {
+                StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    ExpandoObject request = ExpandoObject.Parse(line);
+                    lock (Received)
+                        Received.Add(request);
+                    lock (World)
+                        Handle(session, request);
+                }
+            }
+            catch (IOException)
+            {
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            lock (mSessions)
+                mSessions.Remove(session);
+        }
+
+        public static void Send(Session session, string type, ExpandoObject data = null, string errorCode = "ok")
+        {
+            ExpandoObject reply = data ?? new ExpandoObject();
+            reply["type"] = type;
+            reply["errorCode"] = errorCode;
+            lock (session.writer)
+                session.writer.WriteLine(reply.ToJSONString());
+        }
+
+        private ExpandoObject FindPlayer(string networkid)
+        {
+            foreach (ExpandoObject player in (ArrayList)World["players"])
+                if ((string)player["networkid"] == networkid)
+                    return player;
+            return null;
+        }
+
+        public static ExpandoObject CurrentCar(ExpandoObject player)
+        {
+            foreach (ExpandoObject car in (ArrayList)player["cars"])
+                if (Convert.ToInt32(car["id"]) == Convert.ToInt32(player["currentCarID"]))
+                    return car;
+            return null;
+        }
+
+        /// <summary>A player's user.info: the player's fields and the current car's.</summary>
+        private static ExpandoObject UserInfo(ExpandoObject player)
+        {
+            ExpandoObject info = player.Clone();
+            ExpandoObject car = CurrentCar(player);
+            info["name"] = player["networkid"];
+            info["carName"] = car["name"];
+            info["carID"] = car["modelID"];
+            info["carColorID"] = car["colorID"];
+            info["carDiskID"] = car["diskID"];
+            info["carVinylID"] = car["vinylID"];
+            info["carDisks"] = car["disks"];
+            info["carTransmissionCoefs"] = car["transmissionCoefs"];
+            info["carItems"] = car["items"];
+            return info;
+        }
+
+        /// <summary>Takes an item's price from the player's money, if there is enough, and gives the item.</summary>
+        private string Buy(ExpandoObject player, int itemID)
+        {
+            foreach (ExpandoObject group in (ArrayList)World["shop"])
+                foreach (ExpandoObject item in (ArrayList)group["items"])
+                {
+                    if (Convert.ToInt32(item["itemid"]) != itemID || group["name"] as string == "cars")
+                        continue;
+                    ExpandoObject attrs = (ExpandoObject)item["attrs"];
+                    if (!Pay(player, Convert.ToInt32(attrs["priceRU"]), Convert.ToInt32(attrs["priceEU"])))
+                        return "notEnoughMoney";
+                    ExpandoObject car = CurrentCar(player);
+                    if (attrs.HasMember("diskID"))
+                        ((ArrayList)car["disks"]).Add(attrs["diskID"]);
+                    else if (attrs.HasMember("colorID"))
+                        car["colorID"] = attrs["colorID"];
+                    else
+                    {
+                        ExpandoObject carItem = ExpandoObject.Parse("{\"grade\":0,\"lvl\":0,\"exp\":0,\"mexp\":10,\"timeLeft\":0,\"isBreakable\":true}");
+                        carItem["itemid"] = itemID;
+                        carItem["stringID"] = item["stringID"];
+                        ((ArrayList)car["items"]).Add(carItem);
+                    }
+                    return "ok";
+                }
+            return ";)";
+        }
+
+        /// <summary>Takes money from the player if there is enough of both currencies.</summary>
+        public static bool Pay(ExpandoObject player, int priceRU, int priceEU)
+        {
+            if (Convert.ToInt32(player["moneyRU"]) < priceRU || Convert.ToInt32(player["moneyEU"]) < priceEU)
+                return false;
+            player["moneyRU"] = Convert.ToInt32(player["moneyRU"]) - priceRU;
+            player["moneyEU"] = Convert.ToInt32(player["moneyEU"]) - priceEU;
+            return true;
+        }
+
+        private void Handle(Session session, ExpandoObject request)
+        {
+            string type = (string)request["type"];
+            ExpandoObject player = session.player;
+            ExpandoObject reply = new ExpandoObject();
+            if (player == null && type != "user.login")
+            {
+                Send(session, type, null, "userNotFound");
+                return;
+            }
+            switch (type)
+            {
+                case "user.login":
+                    player = session.player = FindPlayer((string)request["networkid"]);
+                    if (player == null)
+                    {
+                        Send(session, type, null, "userNotFound");
+                        return;
+                    }
+                    player["loginCount"] = Convert.ToInt32(player["loginCount"]) + 1;
+                    foreach (string field in new[] { "id", "name", "networkid", "networktype", "loginCount", "tutorialStage", "isMuted", "muteNote", "justRegistered" })
+                        reply[field] = player[field];
+                    reply["chatHost"] = "127.0.0.1";
+                    Send(session, type, reply);
+                    Send(session, "user.dailyMoney", ((ExpandoObject)player["dailyMoney"]).Clone());
+                    return;
+
+                case "user.info":
+                    ExpandoObject other = request.HasMember("name") ? FindPlayer((string)request["name"]) : player;
+                    if (other == null)
+                        Send(session, type, null, "noSuchUser");
+                    else
+                        Send(session, type, UserInfo(other));
+                    return;
+
+                case "shop.get":
+                    ArrayList groups = new ArrayList();
+                    foreach (ExpandoObject group in (ArrayList)World["shop"])
+                    {
+                        if (request["groupID"] != null && Convert.ToInt32(request["groupID"]) == Convert.ToInt32(group["id"]))
+                        {
+                            reply["groupID"] = group["id"];
+                            reply["items"] = group["items"];
+                        }
+                        ExpandoObject entry = new ExpandoObject();
+                        entry["id"] = group["id"];
+                        entry["name"] = group["name"];
+                        groups.Add(entry);
+                    }
+                    if (request["groupID"] == null)
+                        reply["groups"] = groups;
+                    Send(session, type, reply);
+                    return;
+
+                case "quest.get":
+                    reply["quests"] = World["quests"];
+                    Send(session, type, reply);
+                    return;
+
+                case "calendar.events":
+                    reply["events"] = World["calendar"];
+                    Send(session, type, reply);
+                    return;
+
+                case "appPrizes.start":
+                    session.appPrizesToken = Guid.NewGuid().ToString("N");
+                    reply["token"] = session.appPrizesToken;
+                    Send(session, type, reply);
+                    return;
+
+                case "appPrizes.finish":
+                    ExpandoObject settings = (ExpandoObject)World["settings"];
+                    string sig = Server.CalculateMD5Hash(session.appPrizesToken + settings["appPrizesSecret"] + player["id"]);
+                    if (session.appPrizesToken == null || (string)request["sig"] != sig || Convert.ToInt32(player["appPrizesCount"]) < 1)
+                    {
+                        Send(session, type, null, "wrongSignature");
+                        return;
+                    }
+                    session.appPrizesToken = null;
+                    player["appPrizesCount"] = Convert.ToInt32(player["appPrizesCount"]) - 1;
+                    player["moneyEU"] = Convert.ToInt32(player["moneyEU"]) + 1;
+                    Send(session, type);
+                    return;
+
+                case "race.challenge":
+                    ExpandoObject opponent = FindPlayer((string)request["name"]);
+                    Send(session, type, null, opponent == null || !Convert.ToBoolean(opponent["online"]) ? "userNotOnline" : ";)");
+                    return;
+
+                case "user.checkOnline":
+                    ArrayList online = new ArrayList();
+                    foreach (string id in (ArrayList)request["list"])
+                    {
+                        ExpandoObject friend = FindPlayer(id);
+                        ExpandoObject entry = new ExpandoObject();
+                        entry["networkid"] = id;
+                        entry["on"] = friend != null && Convert.ToBoolean(friend["online"]);
+                        entry["rating"] = friend == null ? 0 : friend["reputation"];
+                        online.Add(entry);
+                    }
+                    reply["list"] = online;
+                    Send(session, type, reply);
+                    return;
+
+                case "shop.buy":
+                    Send(session, type, null, Buy(player, Convert.ToInt32(request["itemID"])));
+                    return;
+            }
+            Send(session, type, null, ";)");
+        }
+    }
+}

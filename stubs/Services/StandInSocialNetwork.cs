@@ -1,0 +1,78 @@
+// Stand-in for the social network the game runs inside (a sign-in service, not rebuilt): the
+// current user and the friends come from world.json.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using CyroNor;
+using CyroNor.Social;
+
+namespace Services
+{
+    public class StandInSocialNetwork : SocialNetwork
+    {
+        private Dictionary<string, SocialUserProfile> mProfiles = new Dictionary<string, SocialUserProfile>();
+        private HashSet<string> mPlayers = new HashSet<string>();
+        private ExpandoObject mCurrentUser;
+
+        private string mPhotoAddress;
+
+        /// <summary>The photos' paths in world.json are taken under photoAddress (the resource server).</summary>
+        public StandInSocialNetwork(ExpandoObject world, string photoAddress)
+        {
+            mPhotoAddress = photoAddress;
+            foreach (ExpandoObject player in (ArrayList)world["players"])
+            {
+                AddProfile(player, (string)player["networkid"]);
+                mPlayers.Add((string)player["networkid"]);
+                if ((string)player["networkid"] == (string)((ExpandoObject)world["settings"])["currentUser"])
+                    mCurrentUser = player;
+            }
+            foreach (ExpandoObject profile in (ArrayList)world["profiles"])
+                AddProfile(profile, (string)profile["id"]);
+        }
+
+        private void AddProfile(ExpandoObject data, string id)
+        {
+            SocialUserProfile profile = new SocialUserProfile();
+            profile.id = id;
+            profile.name = (string)data["name"];
+            profile.first_name = (string)data["first_name"];
+            profile.last_name = (string)data["last_name"];
+            profile.photo = mPhotoAddress + (string)data["photo"];
+            profile.gender = Convert.ToInt32(data["gender"]);
+            mProfiles[id] = profile;
+        }
+
+        public override SocialNetworkType Type
+        {
+            get { return SocialNetworkType.VkWeb; }
+        }
+
+        public override SocialUserProfile CurrentUser
+        {
+            get { return mProfiles[(string)mCurrentUser["networkid"]]; }
+        }
+
+        /// <summary>The current user's friends who play the game.</summary>
+        public override void RequestAppFriends()
+        {
+            ArrayList friends = new ArrayList();
+            foreach (string id in (ArrayList)mCurrentUser["friends"])
+                if (mPlayers.Contains(id))
+                    friends.Add(mProfiles[id]);
+            Dispatch(ApplicationFriendsEvent, "data", friends);
+        }
+
+        protected override void OnRequestProfiles(string[] ids)
+        {
+            ArrayList profiles = new ArrayList();
+            foreach (string id in ids)
+            {
+                string key = id.StartsWith(Type.ToString()) ? id.Substring(Type.ToString().Length) : id;
+                if (mProfiles.ContainsKey(key))
+                    profiles.Add(mProfiles[key]);
+            }
+            Dispatch(ProfilesEvent, "data", profiles);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using CyroNor;
+using CyroNor.TunerLife;
+using Example;
+using UnityEngine;
+
+/// <summary>Test helper: the host's servers and Main scene, started as the game starts, and the replies Response ran.</summary>
+public class HostFixture : IDisposable
+{
+    public List<string> Handled = new List<string>();
+
+    public HostFixture()
+    {
+        Engine.Clear();
+        Host.Start();
+        SceneLoader.Load("Main");
+        Scene.Add<Recorder>("Recorder").Handled = Handled;
+        Scene.Until(() => Label("CarName") != string.Empty && Player.instance.calendar.events.Count > 0);
+    }
+
+    public static string Label(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        return go == null ? null : go.GetComponent<UILabel>().text;
+    }
+
+    public static ExpandoObject Player1001()
+    {
+        return (ExpandoObject)((System.Collections.ArrayList)Host.Game.World["players"])[0];
+    }
+
+    public void Dispose()
+    {
+        Host.Stop();
+    }
+
+    public class Recorder : GameEvent
+    {
+        public List<string> Handled;
+
+        public override void OnGameEvent(ClientEvent eName, params object[] args)
+        {
+            if (eName == ClientEvent.ComRun)
+                Handled.Add(((string)args[0]).Trim());
+        }
+    }
+}
