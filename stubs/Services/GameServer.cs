@@ -4,16 +4,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using CyroNor;
 using CyroNor.TunerLife.Net;
 
 namespace Services
 {
-    public class GameServer
+    public class GameServer : LoopbackServer
     {
         public class Session
         {
@@ -24,9 +22,6 @@ namespace Services
 
         public ExpandoObject World;
         public List<ExpandoObject> Received = new List<ExpandoObject>();
-        public int Port { get; private set; }
-
-        private TcpListener mListener;
         private List<Session> mSessions = new List<Session>();
 
         public GameServer(string worldPath = null)
@@ -34,38 +29,15 @@ namespace Services
             World = ExpandoObject.Parse(File.ReadAllText(worldPath ?? Path.Combine(AppContext.BaseDirectory, "world.json")));
         }
 
-        public void Start(int port = 0)
+        public override void Stop()
         {
-            mListener = new TcpListener(IPAddress.Loopback, port);
-            mListener.Start();
-            Port = ((IPEndPoint)mListener.LocalEndpoint).Port;
-            new Thread(AcceptLoop) { IsBackground = true }.Start();
-        }
-
-        public void Stop()
-        {
-            mListener.Stop();
+            base.Stop();
             lock (mSessions)
                 foreach (Session session in mSessions)
                     session.writer.BaseStream.Close();
         }
 
-        private void AcceptLoop()
-        {
-            try
-            {
-                while (true)
-                {
-                    TcpClient client = mListener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (SocketException)
-            {
-            }
-        }
-
-        private void Serve(TcpClient client)
+        protected override void Serve(TcpClient client)
         {
             Session session = new Session();
             NetworkStream stream = client.GetStream();
@@ -85,14 +57,11 @@ namespace Services
                         Handle(session, request);
                 }
             }
-            catch (IOException)
+            finally
             {
+                lock (mSessions)
+                    mSessions.Remove(session);
             }
-            catch (ObjectDisposedException)
-            {
-            }
-            lock (mSessions)
-                mSessions.Remove(session);
         }
 
         public static void Send(Session session, string type, ExpandoObject data = null, string errorCode = "ok")
