@@ -19,6 +19,7 @@ namespace Example
             Resources.Start(0);
             SocialNetwork.Provider = new StandInSocialNetwork(Game.World, Resources.Address);
             SceneManager.Register("Main", MainScene.Build);
+            MainScene.Wallet();
         }
 
         public static void Stop()

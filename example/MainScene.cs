@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Example
 {
-    /// <summary>The garage scene: the app (once), the top panel and the message window.</summary>
+    /// <summary>The garage scene: the app (once) and the garage's screens.</summary>
     public static class MainScene
     {
         public static void Build()
@@ -29,12 +29,115 @@ namespace Example
             top.labelMoneyEUR = Host.Add<UILabel>("MoneyEUR", top.transform);
             top.pivotEUR = top.labelMoneyEUR.transform;
 
+            UIBubbles bubbles = Host.Add<UIBubbles>("Bubbles", ui);
+            bubbles.positive = Bubble("BubblePositive", bubbles.transform);
+            bubbles.negative = Bubble("BubbleNegative", bubbles.transform);
+
+            UITopPanelRight right = Host.Add<UITopPanelRight>("TopPanelRight", ui);
+            right.buttonTournament = Host.Add<UIButton>("ButtonTournament", right.transform).gameObject;
+            right.buttonVideoAds = Host.Add<UIButton>("ButtonVideoAds", right.transform).gameObject;
+
+            UIDailyBonus daily = Host.Add<UIDailyBonus>("DailyBonus", ui);
+            daily.panel = TweenedPanel("Panel", daily.transform);
+            daily.panel.gameObject.AddComponent<TweenScale>().duration = 0.2f;
+            daily.labelMessage = Host.Add<UILabel>("Message", daily.panel.transform);
+            daily.labelBonus = Host.Add<UILabel>("Bonus", daily.panel.transform);
+            daily.days = new System.Collections.Generic.List<UIDailyBonusItem>();
+            for (int day = 1; day <= 5; day++)
+            {
+                UIDailyBonusItem item = Host.Add<UIDailyBonusItem>("Day" + day, daily.panel.transform);
+                item.dayID = day;
+                daily.days.Add(item);
+            }
+
+            UIGear gear = Host.Add<UIGear>("Gear", ui);
+            gear.sliders = new UISlider[5];
+            for (int i = 0; i < gear.sliders.Length; i++)
+                gear.sliders[i] = Host.Add<UISlider>("Gear" + (i + 1), gear.transform);
+            gear.buttonContainer = Host.Add<UIButton>("GearButtons", gear.transform).gameObject;
+
+            UIECU ecu = Host.Add<UIECU>("ECU", ui);
+            ecu.buttonApply = Host.Add<UIButton>("Apply", ecu.transform);
+            ecu.bar1 = Host.Add<UISprite>("Bar1", ecu.transform);
+            ecu.bar2 = Host.Add<UISprite>("Bar2", ecu.transform);
+            ecu.labelPrice = Host.Add<UILabel>("Price", ecu.transform);
+            ecu.rootSaleIcon = Host.Add<Transform>("SaleIcon", ecu.transform);
+
+            UIPartsShop parts = Host.Add<UIPartsShop>("Parts", ui);
+            parts.rootList = Host.Add<UIGrid>("List", parts.transform).transform;
+            UIPartsShopItem part = parts.itemTemplate = Host.Add<UIPartsShopItem>("Part", parts.transform);
+            part.labelName = Host.Add<UILabel>("Name", part.transform);
+            part.labelPrice = Host.Add<UILabel>("Price", part.transform);
+            part.labelPower = Host.Add<UILabel>("Power", part.transform);
+            part.labelExp = Host.Add<UILabel>("Exp", part.transform);
+            part.texture = Host.Add<UITexture>("Icon", part.transform);
+            part.button = Host.Add<UIButton>("Button", part.transform);
+            part.upgrade = new GameObject("Installing");
+            part.upgrade.transform.SetParent(part.transform);
+            part.installedIcon = new GameObject("Installed");
+            part.installedIcon.transform.SetParent(part.transform);
+            part.points = new GameObject("Points");
+            part.points.transform.SetParent(part.transform);
+            part.lightPoints = new System.Collections.Generic.List<GameObject>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject point = new GameObject("Point" + i);
+                point.transform.SetParent(part.points.transform);
+                part.lightPoints.Add(point);
+            }
+            part.rootSaleIcon = Host.Add<Transform>("SaleIcon", part.transform);
+
+            UISoundOption sound = Host.Add<UISoundOption>("SoundOption", ui);
+            sound.panel = Host.Add<UIPanel>("Panel", sound.transform);
+            sound.toggle = Host.Add<UIToggle>("Sound", sound.panel.transform);
+
+            UIDialog dialog = Host.Add<UIDialog>("Dialog", ui);
+            dialog.panel = Host.Add<UIPanel>("Panel", dialog.transform);
+            dialog.labelTitle = Host.Add<UILabel>("Title", dialog.panel.transform);
+            dialog.labelText = Host.Add<UILabel>("Text", dialog.panel.transform);
+            dialog.labelPrice = Host.Add<UILabel>("Price", dialog.panel.transform);
+            dialog.icon = Host.Add<UITexture>("Icon", dialog.panel.transform);
+            dialog.labelYes = Host.Add<UILabel>("Yes", dialog.panel.transform);
+            dialog.labelNo = Host.Add<UILabel>("No", dialog.panel.transform);
+
+            UIFaderClose fader = Host.Add<UIFaderClose>("Fader", ui);
+            fader.panel = TweenedPanel("Panel", fader.transform);
+            fader.panel.GetComponent<TweenAlpha>().onFinished = fader.PanelOff;
+            fader.sprite = Host.Add<UISprite>("Dim", fader.panel.transform);
+            fader.panel.gameObject.SetActive(false);
+
             UIMessageWindow message = Host.Add<UIMessageWindow>("MessageWindow", ui);
             message.panel = Host.Add<UIPanel>("Panel", message.transform);
             message.labelTitle = Host.Add<UILabel>("Title", message.panel.transform);
             message.labelText = Host.Add<UILabel>("Text", message.panel.transform);
 
             root.SetActive(true);
+        }
+
+        /// <summary>A panel that fades in and out in 0.2 s.</summary>
+        public static UIPanel TweenedPanel(string name, Transform parent)
+        {
+            UIPanel panel = Host.Add<UIPanel>(name, parent);
+            panel.gameObject.AddComponent<TweenAlpha>().duration = 0.2f;
+            return panel;
+        }
+
+        private static UIBubbleItem Bubble(string name, Transform parent)
+        {
+            UIBubbleItem bubble = Host.Add<UIBubbleItem>(name, parent);
+            bubble.labelValue = Host.Add<UILabel>("Value", bubble.transform);
+            bubble.gameObject.AddComponent<TweenAlpha>().duration = 1f;
+            return bubble;
+        }
+
+        /// <summary>The wallet's window prefab.</summary>
+        public static GameObject Wallet()
+        {
+            GameObject wallet = new GameObject("Wallet");
+            UnityEngine.Resources.Register(global::Wallet.PREFAB_PATH, wallet);
+            wallet.AddComponent<UIDialogWindow>();
+            wallet.AddComponent<UIWalletWindow>().amount = Host.Add<UIInput>("Amount", wallet.transform);
+            return wallet;
         }
     }
 }

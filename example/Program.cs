@@ -148,6 +148,10 @@ namespace Example
                     screen.Append(" input=\"").Append(((UIInput)c).value).Append('"');
                 else if (c is UIButton && !((UIButton)c).isEnabled)
                     screen.Append(" (disabled)");
+                else if (c is UIPanel && ((UIPanel)c).alpha < 1)
+                    screen.Append(" alpha=").Append(((UIPanel)c).alpha.ToString("0.00"));
+                else if (c is UIToggle)
+                    screen.Append(" toggle=").Append(((UIToggle)c).value);
                 else if (c is Reporter)
                     screen.Append(" log:\n").Append(((Reporter)c).screenText);
             }

@@ -5,14 +5,14 @@ using CyroNor;
 
 /// <summary>
 /// The shop: the first shop.get reply lists the item groups, then each group's reply brings its
-/// items. Loaded once every group has come.
+/// items. Loaded once every group has come; a later login's group list keeps what has come.
 /// </summary>
 public class ShopModule : GameEvent
 {
     public static bool loaded;
 
     private static Dictionary<string, int> mGroups = new Dictionary<string, int>();
-    private static HashSet<int> mGroupsReceived = new HashSet<int>();
+    private HashSet<int> mGroupsReceived = new HashSet<int>();
 
     public DC_ShopData data = new DC_ShopData();
 
@@ -29,9 +29,6 @@ public class ShopModule : GameEvent
         ExpandoObject reply = (ExpandoObject)args[0];
         if (!reply.HasMember("groupID"))
         {
-            mGroups.Clear();
-            mGroupsReceived.Clear();
-            loaded = false;
             foreach (ExpandoObject group in (ArrayList)reply["groups"])
                 mGroups[(string)group["name"]] = Convert.ToInt32(group["id"]);
             return;

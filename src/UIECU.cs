@@ -47,6 +47,7 @@ public class UIECU : GameEvent
 		// An active calendar sale replaces the price label with the sale price.
 		if( ecu != null )
 		{
+			rootSaleIcon.gameObject.SetActive(true);
  			TextUtil.SetSaleIcon(true, rootSaleIcon);
 			labelPrice.text = TextUtil.GetEUR(ecu.param.price);
 		}

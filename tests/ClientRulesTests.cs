@@ -158,12 +158,15 @@ public class ClientRulesTests
         Assert.Equal(1, calls);
         fader.Close();
         Assert.Equal(1, calls);
+        GameEventDispatcher.GameEvent(ClientEvent.FaderShow, new Action(() => calls++));
+        fader.Close();
+        Assert.Equal(2, calls);
 
         GameEventDispatcher.GameEvent(ClientEvent.FaderShow, new Action(() => calls++), false);
         fader.Close();
         GameEventDispatcher.GameEvent(ClientEvent.FaderHide);
         Scene.Frames(10);
-        Assert.Equal(1, calls);
+        Assert.Equal(2, calls);
         Assert.True(fader.panel.gameObject.activeSelf);
     }
 

@@ -13,6 +13,7 @@ public class HostFixture : IDisposable
     public HostFixture()
     {
         Engine.Clear();
+        ShopModule.loaded = false;
         Host.Start();
         SceneLoader.Load("Main");
         Scene.Add<Recorder>("Recorder").Handled = Handled;

@@ -81,6 +81,8 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (type == typeof(Transform))
+                return mTransform;
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type required in new Type[] { require.m_Type0, require.m_Type1 })
                     if (required != null && GetComponent(required) == null)

@@ -106,6 +106,15 @@ namespace Services
             return info;
         }
 
+        /// <summary>The price of chip tuning: the calendar's sale price while the sale runs.</summary>
+        private int MomentBonusPrice()
+        {
+            foreach (ExpandoObject e in (ArrayList)World["calendar"])
+                if ((string)e["name"] == "customize.buyMoment" && Convert.ToInt32(e["timeLeft"]) > 0)
+                    return Convert.ToInt32(((ExpandoObject)e["param"])["price"]);
+            return Convert.ToInt32(((ExpandoObject)World["settings"])["momentBonusPrice"]);
+        }
+
         /// <summary>Takes an item's price from the player's money, if there is enough, and gives the item.</summary>
         private string Buy(ExpandoObject player, int itemID)
         {
@@ -115,7 +124,11 @@ namespace Services
                     if (Convert.ToInt32(item["itemid"]) != itemID || group["name"] as string == "cars")
                         continue;
                     ExpandoObject attrs = (ExpandoObject)item["attrs"];
-                    if (!Pay(player, Convert.ToInt32(attrs["priceRU"]), Convert.ToInt32(attrs["priceEU"])))
+                    // An upgradable part is sold at its first grade's share of the price, as the shop shows it.
+                    int priceRU = Convert.ToInt32(attrs["priceRU"]);
+                    if (attrs["canUpgrade"] != null && Convert.ToInt32(attrs["canUpgrade"]) != 0)
+                        priceRU = (int)(priceRU * 0.2f + 0.5f);
+                    if (!Pay(player, priceRU, Convert.ToInt32(attrs["priceEU"])))
                         return "notEnoughMoney";
                     ExpandoObject car = CurrentCar(player);
                     if (attrs.HasMember("diskID"))
@@ -246,6 +259,61 @@ namespace Services
                     }
                     reply["list"] = online;
                     Send(session, type, reply);
+                    return;
+
+                case "bank.convert":
+                    int amountEU = Convert.ToInt32(request["amountEU"]);
+                    if (amountEU <= 0 || !Pay(player, 0, amountEU))
+                    {
+                        Send(session, type, null, "notEnoughMoney");
+                        return;
+                    }
+                    player["moneyRU"] = Convert.ToInt32(player["moneyRU"]) + amountEU * Convert.ToInt32(((ExpandoObject)World["settings"])["euroRate"]);
+                    reply["moneyRU"] = player["moneyRU"];
+                    reply["moneyEU"] = player["moneyEU"];
+                    Send(session, type, reply);
+                    return;
+
+                case "customize.setTransmissions":
+                    CurrentCar(player)["transmissionCoefs"] = request["coefs"];
+                    Send(session, type);
+                    return;
+
+                case "customize.buyMomentBonus":
+                case "customize.resetMomentBonus":
+                    ExpandoObject ecu = CurrentCar(player);
+                    float momentBase = Convert.ToSingle(ecu["momentBase"]);
+                    float bonus = type == "customize.resetMomentBonus" ? 0 : Math.Min(Convert.ToSingle(ecu["momentBonus"]) + 10, (Convert.ToSingle(ecu["momentMax"]) / momentBase - 1) * 100);
+                    if (type == "customize.buyMomentBonus" && !Pay(player, 0, MomentBonusPrice()))
+                    {
+                        Send(session, type, null, "notEnoughMoney");
+                        return;
+                    }
+                    ecu["momentBonus"] = bonus;
+                    Send(session, type);
+                    return;
+
+                case "garage.upgrade":
+                case "garage.install":
+                    ExpandoObject carItem = null;
+                    foreach (ExpandoObject item in (ArrayList)CurrentCar(player)["items"])
+                        if (Convert.ToInt32(item["itemid"]) == Convert.ToInt32(request["itemID"]))
+                            carItem = item;
+                    if (carItem == null || !Pay(player, 0, Convert.ToInt32(player["carItemInstallPrice"])))
+                    {
+                        Send(session, type, null, carItem == null ? ";)" : "notEnoughMoney");
+                        return;
+                    }
+                    if (type == "garage.install")
+                        carItem["timeLeft"] = 0;
+                    else
+                    {
+                        carItem["grade"] = Math.Min(3, Convert.ToInt32(carItem["grade"]) + 1);
+                        carItem["lvl"] = Convert.ToInt32(carItem["lvl"]) + 1;
+                        carItem["exp"] = 0;
+                        carItem["timeLeft"] = 3600;
+                    }
+                    Send(session, type);
                     return;
 
                 case "shop.buy":

@@ -47,8 +47,9 @@ namespace Services
                     }) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
+                // The listener has stopped.
             }
         }
 
