@@ -17,6 +17,7 @@ namespace Example
             Game.Start(0);
             Resources = new ResourceServer();
             Resources.Start(0);
+            Game.PhotoAddress = Resources.Address;
             SocialNetwork.Provider = new StandInSocialNetwork(Game.World, Resources.Address);
             SceneManager.Register("Main", MainScene.Build);
             MainScene.Wallet();

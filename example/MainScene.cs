@@ -100,6 +100,35 @@ namespace Example
             dialog.labelYes = Host.Add<UILabel>("Yes", dialog.panel.transform);
             dialog.labelNo = Host.Add<UILabel>("No", dialog.panel.transform);
 
+            UIChat chat = Host.Add<UIChat>("Chat", ui);
+            chat.panel = TweenedPanel("Panel", chat.transform);
+            chat.panel.gameObject.AddComponent<AudioSource>();
+            chat.itemBoy = ChatItem("ItemBoy", chat.transform);
+            chat.itemGirl = ChatItem("ItemGirl", chat.transform);
+            chat.itemKing = ChatItem("ItemKing", chat.transform);
+            chat.itemModer = ChatItem("ItemModer", chat.transform);
+            chat.messagesScrollView = Host.Add<UIScrollView>("Messages", chat.panel.transform);
+            UIGrid list = Host.Add<UIGrid>("List", chat.messagesScrollView.transform);
+            list.cellWidth = 0;
+            list.cellHeight = 60;
+            list.sorted = false;
+            chat.rootList = list.transform;
+            chat.input = Host.Add<UIInput>("Input", chat.panel.transform);
+            chat.labelInput = Host.Add<UILabel>("InputText", chat.input.transform);
+            chat.labelMute = Host.Add<UILabel>("MuteNote", chat.panel.transform);
+            chat.chatSlider = Host.Add<UISlider>("Slider", chat.panel.transform);
+
+            UIChatMuteWindow mute = Host.Add<UIChatMuteWindow>("MuteWindow", ui);
+            mute.panel = Host.Add<UIPanel>("Panel", mute.transform);
+            mute.labelName = Host.Add<UILabel>("Name", mute.panel.transform);
+            mute.reason = Host.Add<UIInput>("Reason", mute.panel.transform);
+
+            UIUserPopUp popUp = Host.Add<UIUserPopUp>("PopUp", ui);
+            popUp.panel = Host.Add<UIPanel>("Panel", popUp.transform);
+            popUp.labelName = Host.Add<UILabel>("Name", popUp.panel.transform);
+            popUp.labelLevel = Host.Add<UILabel>("Level", popUp.panel.transform);
+            popUp.avatar = Host.Add<UITexture>("Avatar", popUp.panel.transform);
+
             UIFaderClose fader = Host.Add<UIFaderClose>("Fader", ui);
             fader.panel = TweenedPanel("Panel", fader.transform);
             fader.panel.GetComponent<TweenAlpha>().onFinished = fader.PanelOff;
@@ -128,6 +157,19 @@ namespace Example
             bubble.labelValue = Host.Add<UILabel>("Value", bubble.transform);
             bubble.gameObject.AddComponent<TweenAlpha>().duration = 1f;
             return bubble;
+        }
+
+        private static UIChatMessageItem ChatItem(string name, Transform parent)
+        {
+            UIChatMessageItem item = Host.Add<UIChatMessageItem>(name, parent);
+            item.avatar = Host.Add<UITexture>("Avatar", item.transform);
+            item.labelName = Host.Add<UILabel>("Name", item.transform);
+            item.labelMessage = Host.Add<UILabel>("Message", item.transform);
+            item.labelMessage.width = 200;
+            item.bubble = Host.Add<UISprite>("Bubble", item.transform);
+            item.buttonMute = Host.Add<UIButton>("Mute", item.transform);
+            item.spriteMute = Host.Add<UISprite>("Muted", item.transform);
+            return item;
         }
 
         /// <summary>The wallet's window prefab.</summary>

@@ -136,7 +136,9 @@ namespace Example
             screen.Append(new string(' ', depth * 2)).Append(t.name);
             foreach (Component c in t.GetComponents<Component>())
             {
-                if (c is UILabel)
+                if (c is UIWidget && !((UIWidget)c).enabled)
+                    screen.Append(" (off)");
+                else if (c is UILabel)
                     screen.Append(" \"").Append(((UILabel)c).text.Replace("\n", "\\n")).Append('"');
                 else if (c is UISlider)
                     screen.Append(" slider=").Append(((UISlider)c).value.ToString("0.00"));

@@ -414,6 +414,7 @@ public class Response : ServerEventQueueMonoBehaviour
 						// Relies on userLogin, which is only set by a login reply that carries
 						// chatHost or tutorialStage.
 						Server.dataLogin["id"] = userLogin.id;
+						Global.Server.Chat.RequestChannelList();
 					}
 					Global.Server.Tournament.Request();
 				}

@@ -31,6 +31,17 @@ public class HostFixture : IDisposable
         return (ExpandoObject)((System.Collections.ArrayList)Host.Game.World["players"])[0];
     }
 
+    /// <summary>A second player's connection to the game server, logged in.</summary>
+    public static CyroNor.TunerLife.Net.Server Peer(string networkid)
+    {
+        CyroNor.TunerLife.Net.Server peer = new CyroNor.TunerLife.Net.Server();
+        peer.Connect("127.0.0.1", Host.Game.Port);
+        ExpandoObject login = new ExpandoObject();
+        login["networkid"] = networkid;
+        peer.Request("user.login", login);
+        return peer;
+    }
+
     public void Dispose()
     {
         Host.Stop();

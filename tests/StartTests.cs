@@ -32,7 +32,7 @@ public class StartTests : IDisposable
     public void StartLogsInAndShowsThePlayer()
     {
         Scene.Until(() => Received().Contains("calendar.events"));
-        Assert.Equal(new[] { "user.login", "user.info", "shop.get", "shop.get1", "shop.get2", "shop.get3", "shop.get4", "shop.get5", "user.checkOnline", "calendar.events" }, Received().GetRange(0, 10));
+        Assert.Equal(new[] { "user.login", "user.info", "shop.get", "shop.get1", "shop.get2", "shop.get3", "shop.get4", "shop.get5", "user.checkOnline", "chat.getChannels", "calendar.events" }, Received().GetRange(0, 11));
         Assert.Equal(GarageSceneType.Main, GarageScene.current);
         Assert.Equal("Sparrow GT", HostFixture.Label("CarName"));
         Assert.Equal("Level 6", HostFixture.Label("Level"));

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using CyroNor;
@@ -18,10 +19,13 @@ namespace Services
             public ExpandoObject player;
             public StreamWriter writer;
             public string appPrizesToken;
+            public int channel = -1;
         }
 
         public ExpandoObject World;
         public List<ExpandoObject> Received = new List<ExpandoObject>();
+        public string PhotoAddress = string.Empty;
+        private Dictionary<string, DateTime> mMutedAt = new Dictionary<string, DateTime>();
         private List<Session> mSessions = new List<Session>();
 
         public GameServer(string worldPath = null)
@@ -106,6 +110,110 @@ namespace Services
             return info;
         }
 
+        /// <summary>A player's network info as the chat shows it.</summary>
+        private ExpandoObject NetworkInfo(ExpandoObject player)
+        {
+            ExpandoObject info = new ExpandoObject();
+            info["id"] = player["networkid"];
+            info["networktype"] = player["networktype"];
+            info["first_name"] = player["first_name"];
+            info["last_name"] = player["last_name"];
+            info["photo_small"] = PhotoAddress + player["photo"];
+            info["gender"] = player["gender"];
+            return info;
+        }
+
+        /// <summary>Sends to every connected player whom the filter takes.</summary>
+        private void Push(Func<Session, bool> filter, string type, ExpandoObject data)
+        {
+            lock (mSessions)
+                foreach (Session other in mSessions)
+                    if (other.player != null && filter(other))
+                        Send(other, type, data.Clone());
+        }
+
+        /// <summary>The chat's commands: channels, joining, saying, muting and authors' network info.</summary>
+        private void Chat(Session session, string type, ExpandoObject request)
+        {
+            ExpandoObject chat = (ExpandoObject)World["chat"];
+            ExpandoObject player = session.player;
+            ExpandoObject reply = new ExpandoObject();
+            switch (type)
+            {
+                case "chat.getChannels":
+                    reply["list"] = chat["channels"];
+                    Send(session, type, reply);
+                    break;
+                case "chat.join":
+                    if (!((ArrayList)chat["channels"]).Cast<ExpandoObject>().Any(c => Convert.ToInt32(c["id"]) == Convert.ToInt32(request["id"])))
+                    {
+                        Send(session, type, null, "notInGroup");
+                        break;
+                    }
+                    session.channel = Convert.ToInt32(request["id"]);
+                    Send(session, type);
+                    ArrayList msgs = new ArrayList();
+                    foreach (ExpandoObject message in (ArrayList)chat["messages"])
+                        if (Convert.ToInt32(message["channel"]) == session.channel)
+                        {
+                            ExpandoObject msg = message.Clone();
+                            msg["networkInfo"] = NetworkInfo(FindPlayer((string)message["nid"]));
+                            msgs.Add(msg);
+                        }
+                    reply["channelID"] = session.channel;
+                    reply["msgs"] = msgs;
+                    Send(session, "user.list", reply);
+                    break;
+                case "chat.say":
+                    if (Convert.ToBoolean(player["isMuted"]))
+                    {
+                        Send(session, type, null, "muted");
+                        break;
+                    }
+                    reply["channel"] = session.channel;
+                    reply["nid"] = player["networkid"];
+                    reply["nt"] = player["networktype"];
+                    reply["text"] = request["text"];
+                    reply["date"] = DateTime.Now.ToString("HH:mm");
+                    reply["isKing"] = false;
+                    reply["isMod"] = player["isModerator"];
+                    if (request.HasMember("to"))
+                        Push(other => other == session || (string)other.player["networkid"] == (string)request["to"], "chat.add", reply);
+                    else
+                    {
+                        ((ArrayList)chat["messages"]).Add(reply.Clone());
+                        Push(other => other.channel == session.channel, "chat.add", reply);
+                    }
+                    Send(session, type);
+                    break;
+                case "chat.mute":
+                    ExpandoObject target = FindPlayer((string)request["name"]);
+                    DateTime mutedAt;
+                    if (!Convert.ToBoolean(player["isModerator"]) || target == null)
+                        Send(session, type, null, ";)");
+                    else if (mMutedAt.TryGetValue((string)target["networkid"], out mutedAt) && (DateTime.Now - mutedAt).TotalSeconds < Convert.ToInt32(chat["muteTimeout"]))
+                        Send(session, type, null, "muteTimeout");
+                    else
+                    {
+                        mMutedAt[(string)target["networkid"]] = DateTime.Now;
+                        target["isMuted"] = true;
+                        target["muteNote"] = request["msg"];
+                        reply["nid"] = target["networkid"];
+                        reply["nt"] = target["networktype"];
+                        reply["msg"] = request["msg"];
+                        Send(session, type, reply);
+                        Push(other => other.player == target, "chat.muted", reply);
+                    }
+                    break;
+                case "chat.getNetworkInfo":
+                    ExpandoObject author = FindPlayer((string)request["id"]);
+                    if (author != null)
+                        reply["networkInfo"] = NetworkInfo(author);
+                    Send(session, type, reply, author == null ? "noSuchUser" : "ok");
+                    break;
+            }
+        }
+
         /// <summary>The price of chip tuning: the calendar's sale price while the sale runs.</summary>
         private int MomentBonusPrice()
         {
@@ -165,6 +273,11 @@ namespace Services
             if (player == null && type != "user.login")
             {
                 Send(session, type, null, "userNotFound");
+                return;
+            }
+            if (type.StartsWith("chat."))
+            {
+                Chat(session, type, request);
                 return;
             }
             switch (type)

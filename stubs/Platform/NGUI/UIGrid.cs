@@ -1,5 +1,6 @@
-// Stand-in for the UI kit's UIGrid: lays out its active children in name order, one cell apart.
+// Stand-in for the UI kit's UIGrid: lays out its active children, in name order when sorted, one cell apart.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -8,6 +9,7 @@ public class UIGrid : MonoBehaviour
 
     public float cellWidth = 200f;
     public float cellHeight = 0f;
+    public bool sorted = true;
     public bool repositionNow;
     public OnReposition onReposition;
 
@@ -31,7 +33,8 @@ public class UIGrid : MonoBehaviour
         foreach (Transform child in transform)
             if (child.gameObject.activeSelf)
                 children.Add(child);
-        children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+        if (sorted)
+            children = children.OrderBy(child => child.name, System.StringComparer.Ordinal).ToList();
         for (int i = 0; i < children.Count; i++)
             children[i].localPosition = new Vector3(i * cellWidth, -i * cellHeight, 0);
         if (onReposition != null)
