@@ -21,6 +21,10 @@ namespace Example
             SocialNetwork.Provider = new StandInSocialNetwork(Game.World, Resources.Address);
             SceneManager.Register("Main", MainScene.Build);
             MainScene.Wallet();
+            SceneManager.Register("Styling", StylingScene.Build);
+            StylingScene.AppPrefab = App();
+            UnityEngine.Resources.Register("App", StylingScene.AppPrefab);
+            StylingScene.AppPrefab.SetActive(true);
         }
 
         public static void Stop()

@@ -91,14 +91,7 @@ namespace Example
             sound.panel = Host.Add<UIPanel>("Panel", sound.transform);
             sound.toggle = Host.Add<UIToggle>("Sound", sound.panel.transform);
 
-            UIDialog dialog = Host.Add<UIDialog>("Dialog", ui);
-            dialog.panel = Host.Add<UIPanel>("Panel", dialog.transform);
-            dialog.labelTitle = Host.Add<UILabel>("Title", dialog.panel.transform);
-            dialog.labelText = Host.Add<UILabel>("Text", dialog.panel.transform);
-            dialog.labelPrice = Host.Add<UILabel>("Price", dialog.panel.transform);
-            dialog.icon = Host.Add<UITexture>("Icon", dialog.panel.transform);
-            dialog.labelYes = Host.Add<UILabel>("Yes", dialog.panel.transform);
-            dialog.labelNo = Host.Add<UILabel>("No", dialog.panel.transform);
+            Dialog(ui);
 
             UIChat chat = Host.Add<UIChat>("Chat", ui);
             chat.panel = TweenedPanel("Panel", chat.transform);
@@ -135,12 +128,31 @@ namespace Example
             fader.sprite = Host.Add<UISprite>("Dim", fader.panel.transform);
             fader.panel.gameObject.SetActive(false);
 
+            MessageWindow(ui);
+
+            root.SetActive(true);
+        }
+
+        /// <summary>The dialog for WindowDialogShow.</summary>
+        public static void Dialog(Transform ui)
+        {
+            UIDialog dialog = Host.Add<UIDialog>("Dialog", ui);
+            dialog.panel = Host.Add<UIPanel>("Panel", dialog.transform);
+            dialog.labelTitle = Host.Add<UILabel>("Title", dialog.panel.transform);
+            dialog.labelText = Host.Add<UILabel>("Text", dialog.panel.transform);
+            dialog.labelPrice = Host.Add<UILabel>("Price", dialog.panel.transform);
+            dialog.icon = Host.Add<UITexture>("Icon", dialog.panel.transform);
+            dialog.labelYes = Host.Add<UILabel>("Yes", dialog.panel.transform);
+            dialog.labelNo = Host.Add<UILabel>("No", dialog.panel.transform);
+        }
+
+        /// <summary>The message window for WindowMessageShow.</summary>
+        public static void MessageWindow(Transform ui)
+        {
             UIMessageWindow message = Host.Add<UIMessageWindow>("MessageWindow", ui);
             message.panel = Host.Add<UIPanel>("Panel", message.transform);
             message.labelTitle = Host.Add<UILabel>("Title", message.panel.transform);
             message.labelText = Host.Add<UILabel>("Text", message.panel.transform);
-
-            root.SetActive(true);
         }
 
         /// <summary>A panel that fades in and out in 0.2 s.</summary>

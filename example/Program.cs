@@ -73,6 +73,9 @@ namespace Example
                     case "slide":
                         Find(words[1]).GetComponent<UISlider>().value = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                         return string.Empty;
+                    case "release":
+                        Input.ReleaseMouse(0);
+                        return string.Empty;
                     case "key":
                         Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                         return string.Empty;

@@ -20,13 +20,14 @@ public class Lib
         return go;
     }
 
-    /// <summary>Detaches and destroys every child of root.</summary>
+    /// <summary>Detaches and destroys every child of root; a detached child gets no more messages.</summary>
     public static void RemoveObjects(Transform root)
     {
         if (root == null)
             return;
         foreach (Transform child in root)
         {
+            child.gameObject.SetActive(false);
             child.SetParent(null);
             Object.Destroy(child.gameObject);
         }

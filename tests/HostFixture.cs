@@ -50,11 +50,13 @@ public class HostFixture : IDisposable
     public class Recorder : GameEvent
     {
         public List<string> Handled;
+        public List<string> Events = new List<string>();
 
         public override void OnGameEvent(ClientEvent eName, params object[] args)
         {
             if (eName == ClientEvent.ComRun)
                 Handled.Add(((string)args[0]).Trim());
+            Events.Add(eName.ToString());
         }
     }
 }

@@ -406,6 +406,14 @@ namespace Services
                     Send(session, type);
                     return;
 
+                case "customize.setDisks":
+                    ExpandoObject fitted = CurrentCar(player);
+                    bool owned = ((ArrayList)fitted["disks"]).Contains(request["diskID"]);
+                    if (owned)
+                        fitted["diskID"] = request["diskID"];
+                    Send(session, type, null, owned ? "ok" : ";)");
+                    return;
+
                 case "garage.upgrade":
                 case "garage.install":
                     ExpandoObject carItem = null;
