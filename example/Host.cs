@@ -21,6 +21,7 @@ namespace Example
             SocialNetwork.Provider = new StandInSocialNetwork(Game.World, Resources.Address);
             SceneManager.Register("Main", MainScene.Build);
             MainScene.Wallet();
+            MainScene.Magazine();
             SceneManager.Register("Styling", StylingScene.Build);
             StylingScene.AppPrefab = App();
             UnityEngine.Resources.Register("App", StylingScene.AppPrefab);

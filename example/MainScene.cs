@@ -129,6 +129,10 @@ namespace Example
             fader.panel.gameObject.SetActive(false);
 
             MessageWindow(ui);
+            Host.Add<UIComebackWindow>("Comeback", ui);
+            Host.Add<UITexture>("Loader", ui).gameObject.AddComponent<SpriteAnimator>();
+            Host.Add<DeactivateNotInEditor>("DebugPanel", ui);
+            Host.Add<Reporter>("Reporter", ui).gameObject.AddComponent<ReporterGUI>();
 
             root.SetActive(true);
         }
@@ -182,6 +186,21 @@ namespace Example
             item.buttonMute = Host.Add<UIButton>("Mute", item.transform);
             item.spriteMute = Host.Add<UISprite>("Muted", item.transform);
             return item;
+        }
+
+        /// <summary>The photo magazine's prefab: today's cover with the share button.</summary>
+        public static GameObject Magazine()
+        {
+            GameObject magazine = new GameObject("Magazine");
+            UnityEngine.Resources.Register(CyroNor.PhotoMagazineWindow.PREFAB_PATH, magazine);
+            CyroNor.PhotoMagazineWindow window = magazine.AddComponent<CyroNor.PhotoMagazineWindow>();
+            window.content = Host.Add<CyroNor.PhotoMagazineContent>("Content", magazine.transform);
+            window.content.GetComponent<UIWidget>().width = 640;
+            window.content.GetComponent<UIWidget>().height = 480;
+            Host.Add<UILabelDay>("Day", window.content.transform);
+            Host.Add<UILabelMonth>("Month", window.content.transform);
+            Host.Add<UILabelYear>("Year", window.content.transform);
+            return magazine;
         }
 
         /// <summary>The wallet's window prefab.</summary>

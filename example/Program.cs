@@ -142,13 +142,15 @@ namespace Example
                 if (c is UIWidget && !((UIWidget)c).enabled)
                     screen.Append(" (off)");
                 else if (c is UILabel)
-                    screen.Append(" \"").Append(((UILabel)c).text.Replace("\n", "\\n")).Append('"');
+                    screen.Append(" \"").Append((((UILabel)c).text ?? string.Empty).Replace("\n", "\\n")).Append('"');
                 else if (c is UISlider)
                     screen.Append(" slider=").Append(((UISlider)c).value.ToString("0.00"));
                 else if (c is UISprite)
                     screen.Append(" sprite fill=").Append(((UISprite)c).fillAmount.ToString("0.00"));
                 else if (c is UITexture && ((UITexture)c).mainTexture != null)
                     screen.Append(" texture=").Append(((UITexture)c).mainTexture.width).Append('x').Append(((UITexture)c).mainTexture.height);
+                else if (c is UITexture && ((UITexture)c).uvRect.width < 1)
+                    screen.Append(" uv=").Append(((UITexture)c).uvRect);
                 else if (c is UIInput)
                     screen.Append(" input=\"").Append(((UIInput)c).value).Append('"');
                 else if (c is UIButton && !((UIButton)c).isEnabled)

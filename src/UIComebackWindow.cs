@@ -1,13 +1,15 @@
-using System;
+using CyroNor.Utils;
 
-/// <summary>Welcomes a returning player with the money kept for the return.</summary>
-public class UIComebackWindow : GameEvent
+/// <summary>Welcomes a returning player with the money kept for the return, once the garage is open.</summary>
+public class UIComebackWindow : UnityEngine.MonoBehaviour
 {
     public static DC_Return dataReturn;
 
-    public override void OnGameEvent(ClientEvent eName, params object[] args)
+    void Update()
     {
-        if (eName == ClientEvent.SceneSetted && dataReturn != null)
-            throw new NotImplementedException();
+        if (dataReturn == null || GarageScene.current != GarageSceneType.Main)
+            return;
+        UIMessageWindow.Show("COMEBACK_HEADER", LocaleManager.GetString("COMEBACK_TEXT").Replace("%days%", dataReturn.days.ToString()).Replace("%rur%", TextUtil.GetRUR(dataReturn.moneyRU)).Replace("%eur%", TextUtil.GetEUR(dataReturn.moneyEU)));
+        dataReturn = null;
     }
 }

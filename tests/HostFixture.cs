@@ -9,6 +9,7 @@ using UnityEngine;
 public class HostFixture : IDisposable
 {
     public List<string> Handled = new List<string>();
+    public List<string> Events;
 
     public HostFixture()
     {
@@ -16,7 +17,9 @@ public class HostFixture : IDisposable
         ShopModule.loaded = false;
         Host.Start();
         SceneLoader.Load("Main");
-        Scene.Add<Recorder>("Recorder").Handled = Handled;
+        Recorder recorder = Scene.Add<Recorder>("Recorder");
+        recorder.Handled = Handled;
+        Events = recorder.Events;
         Scene.Until(() => Label("CarName") != string.Empty && Player.instance.calendar.events.Count > 0);
     }
 

@@ -1,4 +1,5 @@
-using System;
+using CyroNor.Social;
+using CyroNor.Utils;
 using UnityEngine;
 
 namespace CyroNor
@@ -8,7 +9,8 @@ namespace CyroNor
     {
         public static void TakeShots(Texture2D shot)
         {
-            throw new NotImplementedException();
+            if (shot != null)
+                SocialNetwork.Provider.WallPost(LocaleManager.GetString("PHOTO_MAGAZINE_POST"), shot);
         }
     }
 }

@@ -1,13 +1,16 @@
-using System;
+using CyroNor.Utils;
 
 namespace CyroNor
 {
-    /// <summary>Asks the player to sign in to the social network.</summary>
+    /// <summary>Asks the player to sign in to the social network, then shows its sign-in screen.</summary>
     public class SocialAuthNeededWindow
     {
         public static void Show()
         {
-            throw new NotImplementedException();
+            DC_Message message = new DC_Message();
+            message.title = LocaleManager.GetString("SYSTEM_MESSAGE_HEADER");
+            message.text = LocaleManager.GetString("SOCNET_AUTH_NEEDED");
+            GameEventDispatcher.GameEvent(ClientEvent.WindowMessageShow, message, () => MergeAccounts.ShowLoginScreen());
         }
     }
 }

@@ -58,7 +58,11 @@ namespace Services
                     lock (Received)
                         Received.Add(request);
                     lock (World)
+                    {
                         Handle(session, request);
+                        if (session.player != null)
+                            Notices(session, (string)request["type"]);
+                    }
                 }
             }
             finally
@@ -108,6 +112,24 @@ namespace Services
             info["carTransmissionCoefs"] = car["transmissionCoefs"];
             info["carItems"] = car["items"];
             return info;
+        }
+
+        /// <summary>Completes the quests and gives the badges that wait for the command just done.</summary>
+        private void Notices(Session session, string type)
+        {
+            foreach (ExpandoObject quest in (ArrayList)World["quests"])
+                if ((string)quest["command"] == type && !Convert.ToBoolean(quest["done"]))
+                {
+                    quest["done"] = true;
+                    Pay(session.player, -Convert.ToInt32(quest["moneyRU"]), 0);
+                    Send(session, "quest.completed", quest.Clone());
+                }
+            foreach (ExpandoObject badge in (ArrayList)World["badges"])
+                if ((string)badge["command"] == type && !Convert.ToBoolean(badge["received"]))
+                {
+                    badge["received"] = true;
+                    Send(session, "badge.received", badge.Clone());
+                }
         }
 
         /// <summary>A player's network info as the chat shows it.</summary>
@@ -295,6 +317,20 @@ namespace Services
                     reply["chatHost"] = "127.0.0.1";
                     Send(session, type, reply);
                     Send(session, "user.dailyMoney", ((ExpandoObject)player["dailyMoney"]).Clone());
+                    ExpandoObject returned = player["returnMoney"] as ExpandoObject;
+                    if (returned != null)
+                    {
+                        Pay(player, -Convert.ToInt32(returned["moneyRU"]), -Convert.ToInt32(returned["moneyEU"]));
+                        Send(session, "user.moneyOnReturn", returned);
+                        player["returnMoney"] = null;
+                    }
+                    return;
+
+                case "user.postWall":
+                    player["moneyRU"] = Convert.ToInt32(player["moneyRU"]) + Convert.ToInt32(((ExpandoObject)World["settings"])["wallPostReward"]);
+                    foreach (string field in (ArrayList)request["get"])
+                        reply[field] = player[field];
+                    Send(session, type, reply);
                     return;
 
                 case "user.info":

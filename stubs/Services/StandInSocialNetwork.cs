@@ -14,6 +14,10 @@ namespace Services
         private HashSet<string> mPlayers = new HashSet<string>();
         private ExpandoObject mCurrentUser;
 
+        public SocialNetworkType CurrentType = SocialNetworkType.VkWeb;
+        public List<string> Posts = new List<string>();
+        public int LoginScreensShown;
+
         private string mPhotoAddress;
 
         /// <summary>The photos' paths in world.json are taken under photoAddress (the resource server).</summary>
@@ -45,7 +49,7 @@ namespace Services
 
         public override SocialNetworkType Type
         {
-            get { return SocialNetworkType.VkWeb; }
+            get { return CurrentType; }
         }
 
         public override SocialUserProfile CurrentUser
@@ -61,6 +65,19 @@ namespace Services
                 if (mPlayers.Contains(id))
                     friends.Add(mProfiles[id]);
             Dispatch(ApplicationFriendsEvent, "data", friends);
+        }
+
+        /// <summary>Keeps the post and tells that it is on the wall.</summary>
+        public override void WallPost(string message, UnityEngine.Texture2D image)
+        {
+            Posts.Add(message + " [" + image.width + "x" + image.height + "]");
+            Dispatch(WallPostEvent, "result", true);
+        }
+
+        public override void ShowLoginScreen()
+        {
+            LoginScreensShown++;
+            UnityEngine.Debug.Log("[StandInSocialNetwork] sign-in screen");
         }
 
         protected override void OnRequestProfiles(string[] ids)

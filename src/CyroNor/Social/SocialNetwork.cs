@@ -37,6 +37,12 @@ namespace CyroNor.Social
 
         public abstract void RequestAppFriends();
 
+        /// <summary>Posts an image to the current user's wall; the answer comes as WallPostEvent.</summary>
+        public abstract void WallPost(string message, UnityEngine.Texture2D image);
+
+        /// <summary>Shows the network's own sign-in screen.</summary>
+        public abstract void ShowLoginScreen();
+
         protected abstract void OnRequestProfiles(string[] ids);
 
         /// <summary>Raises a handler with the profiles, or another result, under "data".</summary>
