@@ -122,6 +122,33 @@ namespace Example
             popUp.labelLevel = Host.Add<UILabel>("Level", popUp.panel.transform);
             popUp.avatar = Host.Add<UITexture>("Avatar", popUp.panel.transform);
 
+            LA.Friends.UIFriendsList friends = Host.Add<LA.Friends.UIFriendsList>("Friends", ui);
+            friends.rootList = Host.Add<UIGrid>("List", friends.transform).transform;
+            friends.slotTemplate = Host.Add<FriendListPoolItem>("Slot", friends.transform);
+            UIButtonFriend friend = friends.buttonFriendPrototype = Host.Add<UIButtonFriend>("ButtonFriend", friends.transform);
+            friend.avatar = Host.Add<UITexture>("Avatar", friend.transform);
+            friend.labelName = Host.Add<UILabel>("Name", friend.transform);
+            friend.labelLevel = Host.Add<UILabel>("Level", friend.transform);
+            friend.online = Host.Add<UISprite>("Online", friend.transform).gameObject;
+            friend.preloader = Host.Add<UISprite>("Preloader", friend.transform).gameObject;
+            friend.background = friend.gameObject.AddComponent<UISprite>();
+            UIButtonFriendAdd invite = friends.buttonInvitePrototype = Host.Add<UIButtonFriendAdd>("ButtonInvite", friends.transform);
+            invite.label = Host.Add<UILabel>("Label", invite.transform);
+            invite.backgroundSprite = invite.gameObject.AddComponent<UISprite>();
+
+            UIFriendGarage garage = Host.Add<UIFriendGarage>("FriendGarage", ui);
+            garage.panel = Host.Add<UIPanel>("Panel", garage.transform);
+            garage.labelName = Host.Add<UILabel>("Name", garage.panel.transform);
+
+            UIFriendCarsWindow cars = Host.Add<UIFriendCarsWindow>("FriendCars", ui);
+            cars.panel = Host.Add<UIPanel>("Panel", cars.transform);
+            cars.panel.gameObject.AddComponent<TweenPosition>().to = new Vector3(0, 300);
+            cars.rootList = Host.Add<UIGrid>("List", cars.panel.transform).transform;
+            cars.itemCar = Host.Add<UIUserCarItem>("Car", cars.transform);
+            cars.itemCar.labelName = Host.Add<UILabel>("Name", cars.itemCar.transform);
+            cars.itemCar.labelPower = Host.Add<UILabel>("Power", cars.itemCar.transform);
+            cars.itemCar.toggle = cars.itemCar.gameObject.AddComponent<UIToggle>();
+
             UIFaderClose fader = Host.Add<UIFaderClose>("Fader", ui);
             fader.panel = TweenedPanel("Panel", fader.transform);
             fader.panel.GetComponent<TweenAlpha>().onFinished = fader.PanelOff;

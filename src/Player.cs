@@ -69,6 +69,10 @@ public class Player : GameEvent
             case ClientEvent.ResponseUserInfo:
                 OnUserInfo((ExpandoObject)args[0]);
                 break;
+            case ClientEvent.FriendGarageExit:
+                curFriend = null;
+                GameEventDispatcher.GameEvent(ClientEvent.PlayerDataChanged);
+                break;
             case ClientEvent.ResponseCalendarEvents:
                 calendar = DataClass.Parse<DC_Calendar>((ExpandoObject)args[0]);
                 break;
@@ -84,9 +88,10 @@ public class Player : GameEvent
             DC_User user = User.GetUser(name, nt);
             user.userInfo = DataClass.Parse<DC_UserInfo>(data);
             user.level = Global.CalculateUserLevel(user.userInfo.reputation);
-            if (curFriend != null && curFriend.id == name)
-                curFriend = user;
             GameEventDispatcher.GameEvent(ClientEvent.UserDataChanged, user);
+            // The garage's screens show the friend's car while the player visits it.
+            if (curFriend == user)
+                GameEventDispatcher.GameEvent(ClientEvent.PlayerDataChanged);
             return;
         }
 

@@ -890,16 +890,15 @@ public class Response : ServerEventQueueMonoBehaviour
 		Debug.Log(("OnAppFriends: " + app_fr.Count).SetFormating("color:magenta"));
 
 		DC_CheckOnlineSend user_list = new DC_CheckOnlineSend();
-		user_list.list = new List<string>();
 		// Ids are sent in chunks of at most 50. For example, 120 friends give requests of 50, 50
-		// and 20. The same user_list object and its list are reused for every request, and the
-		// list is never cleared between sends.
+		// and 20. The same user_list object is reused for every request, with a new list each time.
 		while(app_fr.Count > 0)
 		{
 			int count = app_fr.Count;
 			if(count > 50) count = 50;
 
 			user_list.count = count;
+			user_list.list = new List<string>();
 			for(int i = 0; i < count; i++)
 				user_list.list.Add(app_fr[i].networkInfo.id);
 

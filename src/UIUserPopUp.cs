@@ -27,6 +27,14 @@ public class UIUserPopUp : GameEvent
         panel.gameObject.SetActive(true);
     }
 
+    /// <summary>Goes to the user's garage: the user becomes Player.curFriend and the user's info is asked for.</summary>
+    public void Visit()
+    {
+        Player.curFriend = mUser;
+        Request.GetUserInfo(mUser.id, mUser.nt);
+        Close();
+    }
+
     public void Close()
     {
         panel.gameObject.SetActive(false);

@@ -63,11 +63,12 @@ public class User
 
     public static List<DC_User> GetAppFriends()
     {
-        List<DC_User> friends = new List<DC_User>();
-        foreach (DC_User user in mUsers.Values)
-            if (user.friendApp)
-                friends.Add(user);
-        return friends;
+        return new List<DC_User>(mUsers.Values).FindAll(user => user.friendApp);
+    }
+
+    public static List<DC_User> GetFriends()
+    {
+        return new List<DC_User>(mUsers.Values).FindAll(user => user.friend);
     }
 
     private static void LoadAvatar(DC_User user)

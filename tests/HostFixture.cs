@@ -15,6 +15,7 @@ public class HostFixture : IDisposable
     {
         Engine.Clear();
         ShopModule.loaded = false;
+        Request.CheckOnlinePortionsCount = 0;
         Host.Start();
         SceneLoader.Load("Main");
         Recorder recorder = Scene.Add<Recorder>("Recorder");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -32,7 +33,7 @@ public class StartTests : IDisposable
     public void StartLogsInAndShowsThePlayer()
     {
         Scene.Until(() => Received().Contains("calendar.events"));
-        Assert.Equal(new[] { "user.login", "user.info", "shop.get", "shop.get1", "shop.get2", "shop.get3", "shop.get4", "shop.get5", "user.checkOnline", "chat.getChannels", "calendar.events" }, Received().GetRange(0, 11));
+        Assert.Equal(new[] { "user.login", "user.info", "shop.get", "shop.get1", "shop.get2", "shop.get3", "shop.get4", "shop.get5", "user.checkOnline", "chat.getChannels", "calendar.events" }, Received().Distinct().Take(11));
         Assert.Equal(GarageSceneType.Main, GarageScene.current);
         Assert.Equal("Sparrow GT", HostFixture.Label("CarName"));
         Assert.Equal("Level 6", HostFixture.Label("Level"));

@@ -28,6 +28,14 @@ namespace Services
         private Dictionary<string, DateTime> mMutedAt = new Dictionary<string, DateTime>();
         private List<Session> mSessions = new List<Session>();
 
+        private static readonly Dictionary<string, string[]> GarageActions = new Dictionary<string, string[]>
+        {
+            { "garage.giveMoney", new[] { "garage.receiveMoney", "moneyRU", "-100", "moneyRU", "100" } },
+            { "garage.giveBeer", new[] { "garage.beerReceived", "moneyRU", "-50", "energy", "10" } },
+            { "garage.punctureTire", new[] { "garage.tirePunctured", "reputation", "5", "reputation", "-5" } },
+            { "garage.callCops", new[] { "garage.copsCalled", "reputation", "5", "moneyRU", "-100" } },
+        };
+
         public GameServer(string worldPath = null)
         {
             World = ExpandoObject.Parse(File.ReadAllText(worldPath ?? Path.Combine(AppContext.BaseDirectory, "world.json")));
@@ -448,6 +456,28 @@ namespace Services
                     if (owned)
                         fitted["diskID"] = request["diskID"];
                     Send(session, type, null, owned ? "ok" : ";)");
+                    return;
+
+                case "garage.giveMoney":
+                case "garage.giveBeer":
+                case "garage.punctureTire":
+                case "garage.callCops":
+                    // What the action pushes to the visited, and what it changes for each of the two.
+                    string[] action = GarageActions[type];
+                    ExpandoObject visited = FindPlayer((string)request["name"]);
+                    int cost = action[1] == "moneyRU" ? -Convert.ToInt32(action[2]) : 0;
+                    if (visited == null || !Pay(player, cost, 0))
+                    {
+                        Send(session, type, null, visited == null ? "noSuchUser" : "notEnoughMoney");
+                        return;
+                    }
+                    if (cost == 0)
+                        player[action[1]] = Convert.ToInt32(player[action[1]]) + Convert.ToInt32(action[2]);
+                    visited[action[3]] = Math.Max(0, Convert.ToInt32(visited[action[3]]) + Convert.ToInt32(action[4]));
+                    Send(session, type);
+                    reply["networkid"] = player["networkid"];
+                    reply["networktype"] = player["networktype"];
+                    Push(other => other.player == visited, action[0], reply);
                     return;
 
                 case "garage.upgrade":

@@ -60,11 +60,21 @@ namespace Services
         /// <summary>The current user's friends who play the game.</summary>
         public override void RequestAppFriends()
         {
+            Dispatch(ApplicationFriendsEvent, "data", Friends(true));
+        }
+
+        public override void RequestFriends()
+        {
+            Dispatch(FriendsEvent, "data", Friends(false));
+        }
+
+        private ArrayList Friends(bool playingOnly)
+        {
             ArrayList friends = new ArrayList();
             foreach (string id in (ArrayList)mCurrentUser["friends"])
-                if (mPlayers.Contains(id))
+                if (!playingOnly || mPlayers.Contains(id))
                     friends.Add(mProfiles[id]);
-            Dispatch(ApplicationFriendsEvent, "data", friends);
+            return friends;
         }
 
         /// <summary>Keeps the post and tells that it is on the wall.</summary>

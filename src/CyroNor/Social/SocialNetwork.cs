@@ -37,6 +37,9 @@ namespace CyroNor.Social
 
         public abstract void RequestAppFriends();
 
+        /// <summary>All the current user's friends, playing or not; the answer comes as FriendsEvent.</summary>
+        public abstract void RequestFriends();
+
         /// <summary>Posts an image to the current user's wall; the answer comes as WallPostEvent.</summary>
         public abstract void WallPost(string message, UnityEngine.Texture2D image);
 
