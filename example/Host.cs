@@ -23,6 +23,7 @@ namespace Example
             MainScene.Wallet();
             MainScene.Magazine();
             SceneManager.Register("Styling", StylingScene.Build);
+            SceneManager.Register("Race", RaceScene.Build);
             StylingScene.AppPrefab = App();
             UnityEngine.Resources.Register("App", StylingScene.AppPrefab);
             StylingScene.AppPrefab.SetActive(true);
@@ -44,7 +45,7 @@ namespace Example
             return go.AddComponent<T>();
         }
 
-        /// <summary>The app object carrying MainApp, set to the servers' addresses.</summary>
+        /// <summary>The app object carrying MainApp, set to the servers' addresses, with the dialog and message windows that every scene uses.</summary>
         public static GameObject App()
         {
             GameObject app = new GameObject("App");
@@ -56,6 +57,8 @@ namespace Example
             main.clientServerAddress = Resources.Address;
             main.uploadServerAddress = Resources.Address;
             main.locale = "en";
+            MainScene.Dialog(app.transform);
+            MainScene.MessageWindow(app.transform);
             return app;
         }
     }

@@ -91,8 +91,6 @@ namespace Example
             sound.panel = Host.Add<UIPanel>("Panel", sound.transform);
             sound.toggle = Host.Add<UIToggle>("Sound", sound.panel.transform);
 
-            Dialog(ui);
-
             UIChat chat = Host.Add<UIChat>("Chat", ui);
             chat.panel = TweenedPanel("Panel", chat.transform);
             chat.panel.gameObject.AddComponent<AudioSource>();
@@ -155,7 +153,6 @@ namespace Example
             fader.sprite = Host.Add<UISprite>("Dim", fader.panel.transform);
             fader.panel.gameObject.SetActive(false);
 
-            MessageWindow(ui);
             Host.Add<UIComebackWindow>("Comeback", ui);
             Host.Add<UITexture>("Loader", ui).gameObject.AddComponent<SpriteAnimator>();
             Host.Add<DeactivateNotInEditor>("DebugPanel", ui);

@@ -162,6 +162,8 @@ namespace Example
                 else if (c is Reporter)
                     screen.Append(" log:\n").Append(((Reporter)c).screenText);
             }
+            if (t.eulerAngles.z != 0)
+                screen.Append(" angle=").Append(t.eulerAngles.z.ToString("0"));
             screen.Append('\n');
             foreach (Transform child in t)
                 Show(child, depth + 1, screen);

@@ -36,8 +36,6 @@ namespace Example
             item.bought.transform.SetParent(item.scale);
 
             Host.Add<UIStylingWindow>("StylingWindow", ui);
-            MainScene.Dialog(ui);
-            MainScene.MessageWindow(ui);
             root.SetActive(true);
         }
     }

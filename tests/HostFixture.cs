@@ -16,6 +16,7 @@ public class HostFixture : IDisposable
         Engine.Clear();
         ShopModule.loaded = false;
         Request.CheckOnlinePortionsCount = 0;
+        CyroNor.TunerLife.RaceState.Reset();
         Host.Start();
         SceneLoader.Load("Main");
         Recorder recorder = Scene.Add<Recorder>("Recorder");

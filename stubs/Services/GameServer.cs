@@ -20,6 +20,11 @@ namespace Services
             public StreamWriter writer;
             public string appPrizesToken;
             public int channel = -1;
+            public string waitingFor;
+            public Session raceOpponent;
+            public bool raceWithBot;
+            public int resultTime;
+            public int finishTime;
         }
 
         public ExpandoObject World;
@@ -120,6 +125,121 @@ namespace Services
             info["carTransmissionCoefs"] = car["transmissionCoefs"];
             info["carItems"] = car["items"];
             return info;
+        }
+
+        /// <summary>A player's current car as the race model reads it.</summary>
+        private ExpandoObject RaceCar(ExpandoObject player)
+        {
+            ExpandoObject settings = (ExpandoObject)World["settings"];
+            ExpandoObject car = CurrentCar(player).Clone();
+            ArrayList coefs = (ArrayList)car["transmissionCoefs"];
+            ArrayList ratios = new ArrayList();
+            ArrayList shifts = new ArrayList();
+            for (int gear = 1; gear < coefs.Count; gear++)
+            {
+                ratios.Add(Convert.ToSingle(((ArrayList)settings["gearRatios"])[gear - 1]) * Convert.ToSingle(coefs[gear]));
+                shifts.Add(settings["shiftRPM"]);
+            }
+            car["gearRatios"] = ratios;
+            car["shiftRPMs"] = shifts;
+            car["minRPM"] = settings["minRPM"];
+            car["maxRPM"] = settings["maxRPM"];
+            car["torque"] = Convert.ToSingle(car["momentBase"]) * (1 + Convert.ToSingle(car["momentBonus"]) / 100f);
+            car["nitro"] = true;
+            car["nitroTime"] = 3;
+            car["nitroPower"] = 1.5f;
+            foreach (string field in new[] { "vinylRaceOffsetX", "vinylRaceOffsetY" })
+                car[field] = 0;
+            foreach (string field in new[] { "vinylRaceScaleX", "vinylRaceScaleY" })
+                car[field] = 1;
+            return car;
+        }
+
+        /// <summary>race.start for a player: the distance and both cars.</summary>
+        private ExpandoObject RaceStart(ExpandoObject player, ExpandoObject opponent, int distance)
+        {
+            ExpandoObject start = new ExpandoObject();
+            start["distance"] = distance;
+            start["car"] = RaceCar(player);
+            start["opponentCar"] = RaceCar(opponent);
+            start["opponentID"] = opponent["id"];
+            return start;
+        }
+
+        /// <summary>The race's commands: the start against the bot or a waiting opponent, the reports and the finish.</summary>
+        private void Race(Session session, string type, ExpandoObject request)
+        {
+            ExpandoObject settings = (ExpandoObject)World["settings"];
+            ExpandoObject player = session.player;
+            int distance = Convert.ToInt32(settings[Convert.ToBoolean(request["long"]) ? "raceDistance" : "shortRaceDistance"]);
+            switch (type)
+            {
+                case "race.start":
+                    if (Convert.ToInt32(player["energy"]) < 10)
+                    {
+                        Send(session, type, null, "notEnoughEnergy");
+                        return;
+                    }
+                    player["energy"] = Convert.ToInt32(player["energy"]) - 10;
+                    session.finishTime = 0;
+                    if (request["opponent"] == null)
+                    {
+                        ExpandoObject bot = (ExpandoObject)World["botRace"];
+                        ExpandoObject start = RaceStart(player, FindPlayer((string)bot["opponent"]), distance);
+                        session.raceWithBot = true;
+                        session.resultTime = BotResultTime((ArrayList)bot["log"], distance);
+                        ((ExpandoObject)start["opponentCar"])["resultTime"] = session.resultTime;
+                        start["bot"] = true;
+                        start["botLog"] = ExpandoObject.Parse(bot.ToJSONString())["log"];
+                        Send(session, type, start);
+                        return;
+                    }
+                    session.raceWithBot = false;
+                    session.waitingFor = (string)request["opponent"];
+                    Session waiting = null;
+                    lock (mSessions)
+                        waiting = mSessions.Find(other => other.waitingFor == (string)player["networkid"] && (string)other.player["networkid"] == session.waitingFor);
+                    if (waiting == null)
+                        return;
+                    session.waitingFor = waiting.waitingFor = null;
+                    session.raceOpponent = waiting;
+                    waiting.raceOpponent = session;
+                    foreach (Session racer in new[] { session, waiting })
+                    {
+                        ExpandoObject start = RaceStart(racer.player, racer.raceOpponent.player, distance);
+                        start["bot"] = false;
+                        Send(racer, type, start);
+                    }
+                    return;
+
+                case "race.report":
+                    if (session.raceOpponent != null)
+                        Send(session.raceOpponent, type, request.Clone());
+                    return;
+
+                case "race.finish":
+                    session.finishTime = Convert.ToInt32(request["time"]);
+                    int opponentTime = session.raceWithBot ? session.resultTime : session.raceOpponent.finishTime;
+                    ExpandoObject result = new ExpandoObject();
+                    result["time"] = session.finishTime;
+                    result["opponentTime"] = opponentTime;
+                    result["win"] = opponentTime == 0 || session.finishTime < opponentTime;
+                    Send(session, "race.finished", result);
+                    return;
+            }
+        }
+
+        /// <summary>When the bot's log reaches the distance, in milliseconds, between its records.</summary>
+        private static int BotResultTime(ArrayList log, int distance)
+        {
+            for (int i = 1; i < log.Count; i++)
+            {
+                ExpandoObject prev = (ExpandoObject)log[i - 1], next = (ExpandoObject)log[i];
+                float d0 = Convert.ToSingle(prev["distance"]), d1 = Convert.ToSingle(next["distance"]);
+                if (d1 >= distance)
+                    return (int)(Convert.ToSingle(prev["time"]) + (distance - d0) / (d1 - d0) * (Convert.ToSingle(next["time"]) - Convert.ToSingle(prev["time"])));
+            }
+            return Convert.ToInt32(((ExpandoObject)log[log.Count - 1])["time"]);
         }
 
         /// <summary>Completes the quests and gives the badges that wait for the command just done.</summary>
@@ -308,6 +428,11 @@ namespace Services
             if (type.StartsWith("chat."))
             {
                 Chat(session, type, request);
+                return;
+            }
+            if (type.StartsWith("race.") && type != "race.challenge")
+            {
+                Race(session, type, request);
                 return;
             }
             switch (type)

@@ -223,8 +223,8 @@ namespace CyroNor.TunerLife
 
 			float prev_data_distance	= Convert.ToSingle(prev_data["distance"]);
 			float next_data_distance	= Convert.ToSingle(next_data["distance"]);
-			float prev_data_time		= Convert.ToSingle(prev_data["time"]);
-			float next_data_time		= Convert.ToSingle(next_data["time"]);
+			float prev_data_time		= Convert.ToSingle(prev_data["time"])*0.001f;
+			float next_data_time		= Convert.ToSingle(next_data["time"])*0.001f;
 			float race_time				= RaceState.RaceTime;
 			
 			// If log collision
@@ -232,7 +232,7 @@ namespace CyroNor.TunerLife
 			   RaceState.mOpponentDistance >= prev_data_distance && 
 			   RaceState.mOpponentDistance < next_data_distance)
 			{
-				float log_distance	= prev_data_distance + (next_data_distance-prev_data_distance)*(race_time-prev_data_time / (next_data_time-prev_data_time));
+				float log_distance	= prev_data_distance + (next_data_distance-prev_data_distance)*((race_time-prev_data_time) / (next_data_time-prev_data_time));
 				// Weight is 1 at either log point and 0 halfway: a quarter of the way gives
 				// (0.5-1)^2 = 0.25.
 				float log_weight	= Mathf.Pow((race_time-prev_data_time)/(next_data_time-prev_data_time)*2.0f-1.0f, 2);
