@@ -67,13 +67,6 @@ namespace UnityEngine
             mDestroys.Clear();
         }
 
-        /// <summary>Sends a message to every active behaviour, as the engine does on a pause.</summary>
-        public static void Broadcast(string methodName, params object[] args)
-        {
-            foreach (MonoBehaviour behaviour in ActiveBehaviours())
-                Send(behaviour, methodName, args);
-        }
-
         private static void SendAll(string methodName)
         {
             foreach (MonoBehaviour behaviour in ActiveBehaviours())

@@ -45,21 +45,9 @@ namespace UnityEngine
             mCoroutines.Remove(coroutine);
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine coroutine in mCoroutines)
-                coroutine.mDone = true;
-            mCoroutines.Clear();
-        }
-
         public void Invoke(string methodName, float time)
         {
             Engine.mInvokes.Add(new KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>(Time.time + time, new KeyValuePair<MonoBehaviour, string>(this, methodName)));
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

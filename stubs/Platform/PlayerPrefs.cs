@@ -8,7 +8,6 @@ namespace UnityEngine
         private static Dictionary<string, object> mValues = new Dictionary<string, object>();
 
         public static void SetInt(string key, int value) { mValues[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return mValues.ContainsKey(key) ? (int)mValues[key] : defaultValue; }
         public static bool HasKey(string key) { return mValues.ContainsKey(key); }
         public static void DeleteAll() { mValues.Clear(); }
     }

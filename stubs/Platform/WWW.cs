@@ -38,21 +38,6 @@ namespace UnityEngine
             get { return mTask.IsCompleted; }
         }
 
-        public string text
-        {
-            get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes); }
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D tex = new Texture2D(2, 2);
-                LoadImageIntoTexture(tex);
-                return tex;
-            }
-        }
-
         public void LoadImageIntoTexture(Texture2D tex)
         {
             tex.LoadImage(bytes);

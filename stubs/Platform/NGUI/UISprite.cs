@@ -1,6 +1,5 @@
 // Stand-in for the UI kit's UISprite: an atlas sprite, filled partly by fillAmount.
 public class UISprite : UIWidget
 {
-    public string spriteName;
     public float fillAmount = 1f;
 }
