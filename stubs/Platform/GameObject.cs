@@ -20,6 +20,7 @@ namespace UnityEngine
             mTransform.mGameObject = this;
             mComponents.Add(mTransform);
             Engine.mRoots.Add(this);
+            mWasActive = true;
         }
 
         public Transform transform

@@ -52,7 +52,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)
         {
             GameObject copy = new GameObject(source.name);
-            copy.mActiveSelf = false;
+            copy.mActiveSelf = copy.mWasActive = false;
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.transform.localPosition = source.transform.localPosition;

@@ -14,6 +14,7 @@ namespace UnityEngine
             if (go != null)
             {
                 go.mIsAsset = true;
+                go.mWasActive = false;
                 Engine.mRoots.Remove(go);
             }
             mAssets[path] = asset;
