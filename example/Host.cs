@@ -10,15 +10,24 @@ namespace Example
     {
         public static GameServer Game;
         public static ResourceServer Resources;
+        public static int GamePort;
 
-        public static void Start()
+        /// <summary>Starts a game server, or with gamePort joins the one running there as player networkid.</summary>
+        public static void Start(int gamePort = 0, string networkid = null)
         {
-            Game = new GameServer();
-            Game.Start(0);
+            Game = null;
+            if (gamePort == 0)
+            {
+                Game = new GameServer();
+                Game.Start(0);
+                gamePort = Game.Port;
+            }
+            GamePort = gamePort;
             Resources = new ResourceServer();
             Resources.Start(0);
-            Game.PhotoAddress = Resources.Address;
-            SocialNetwork.Provider = new StandInSocialNetwork(Game.World, Resources.Address);
+            if (Game != null)
+                Game.PhotoAddress = Resources.Address;
+            SocialNetwork.Provider = new StandInSocialNetwork(Game != null ? Game.World : GameServer.ReadWorld(), Resources.Address, networkid);
             SceneManager.Register("Main", MainScene.Build);
             MainScene.Wallet();
             MainScene.Magazine();
@@ -32,7 +41,8 @@ namespace Example
         public static void Stop()
         {
             Engine.Clear();
-            Game.Stop();
+            if (Game != null)
+                Game.Stop();
             Resources.Stop();
         }
 
@@ -52,7 +62,7 @@ namespace Example
             app.SetActive(false);
             MainApp main = app.AddComponent<MainApp>();
             main.serverHost = "127.0.0.1";
-            main.serverPort = Game.Port;
+            main.serverPort = GamePort;
             main.resourceServerAddress = Resources.Address;
             main.clientServerAddress = Resources.Address;
             main.uploadServerAddress = Resources.Address;

@@ -11,9 +11,12 @@ namespace Example
     /// <summary>Starts the game and runs frames in real time, reading typed commands, one a line.</summary>
     public static class Program
     {
-        public static void Main()
+        /// <summary>With no arguments starts a game server; with PORT NID joins the one on PORT as player NID.</summary>
+        public static void Main(string[] args)
         {
-            Host.Start();
+            Host.Start(args.Length > 0 ? int.Parse(args[0]) : 0, args.Length > 1 ? args[1] : null);
+            if (Host.Game != null)
+                Console.WriteLine("game server on port " + Host.Game.Port);
             SceneLoader.Load("Main");
             BlockingCollection<string> commands = new BlockingCollection<string>();
             new Thread(() =>
@@ -63,6 +66,12 @@ namespace Example
                 {
                     case "scene":
                         SceneLoader.Load(words[1]);
+                        return string.Empty;
+                    case "race":
+                        // What a challenge screen would do: the race against that player, or with no NID against the bot.
+                        CyroNor.TunerLife.Global.challenge_user_network_id = words.Length > 1 ? words[1] : string.Empty;
+                        CyroNor.TunerLife.Global.challenge_user_network_type = CyroNor.Social.SocialNetwork.NetworkType.ToString();
+                        SceneLoader.Load("Race");
                         return string.Empty;
                     case "click":
                         Find(words[1]).SendMessage(arg);
@@ -159,6 +168,8 @@ namespace Example
                     screen.Append(" alpha=").Append(((UIPanel)c).alpha.ToString("0.00"));
                 else if (c is UIToggle)
                     screen.Append(" toggle=").Append(((UIToggle)c).value);
+                else if (c is UITweener && ((UITweener)c).enabled)
+                    screen.Append(" (playing)");
                 else if (c is Reporter)
                     screen.Append(" log:\n").Append(((Reporter)c).screenText);
             }

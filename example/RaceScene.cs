@@ -40,7 +40,11 @@ namespace Example
             Transform combo = new GameObject("ShiftComboText").transform;
             combo.SetParent(ui);
             foreach (string text in new[] { "Perfect1", "Perfect2", "Perfect3", "Perfect4", "Perfect5", "Bad" })
-                Host.Add<UILabel>(text, combo).gameObject.AddComponent<TweenScale>().enabled = false;
+            {
+                UILabel label = Host.Add<UILabel>(text, combo);
+                label.text = text == "Bad" ? "Bad shift" : "Perfect shift x" + text.Substring(7);
+                label.gameObject.AddComponent<TweenScale>().enabled = false;
+            }
 
             CarEngineSoundController sound = Host.Add<CarEngineSoundController>("EngineSound", ui);
             sound.engine = Host.Add<AudioSource>("Engine", sound.transform);

@@ -37,10 +37,12 @@ public class Player : GameEvent
     {
         get
         {
-            if (UserInfo == null)
+            // While the player visits a friend's garage, the car shown is the friend's.
+            DC_UserInfo info = curFriend != null ? curFriend.userInfo : UserInfo;
+            if (info == null)
                 return null;
-            foreach (DC_CarData car in UserInfo.cars)
-                if (car.id == UserInfo.currentCarID)
+            foreach (DC_CarData car in info.cars)
+                if (car.id == info.currentCarID)
                     return car;
             return null;
         }
@@ -75,6 +77,8 @@ public class Player : GameEvent
                 break;
             case ClientEvent.ResponseCalendarEvents:
                 calendar = DataClass.Parse<DC_Calendar>((ExpandoObject)args[0]);
+                // The screens that read the calendar, such as the ECU's sale price, update at once.
+                GameEventDispatcher.GameEvent(ClientEvent.PlayerDataChanged);
                 break;
         }
     }

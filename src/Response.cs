@@ -996,7 +996,7 @@ public class Response : ServerEventQueueMonoBehaviour
 
 	private void OnSocUsersInvited(DataEventArgs e)
 	{
-		Global.Server.Request("common/invite.sent");
+		Global.Server.Request("common/invite.sent", e.Data);
 	}
 
 	private void OnSocUsersRequestSent(DataEventArgs e)

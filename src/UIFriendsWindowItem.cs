@@ -86,6 +86,7 @@ public class UIButtonFriendAdd : MonoBehaviour
     public UILabel label;
     private bool inited = false;
     public UISprite backgroundSprite;
+    public DC_User user;
 
     void Start ()
     {
@@ -99,4 +100,10 @@ public class UIButtonFriendAdd : MonoBehaviour
         // Setting inited before Start keeps the button visible.
         label.text = LocaleManager.GetString("FRIENDS_LIST_INVITE");
 	}
+
+    // The UI kit's click: the social network is asked to invite the friend to the game.
+    void OnClick()
+    {
+        CyroNor.Social.SocialNetwork.Provider.InviteUsers(user.id);
+    }
 }

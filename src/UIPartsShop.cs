@@ -34,7 +34,10 @@ public class UIPartsShop : GameEvent
                     part.carItem = item;
                     item.attrs = part.attrs;
                 }
-            Lib.AddObject<UIPartsShopItem>(itemTemplate, rootList, true).SetData(part);
+            UIPartsShopItem row = Lib.AddObject<UIPartsShopItem>(itemTemplate, rootList, true);
+            // Each row is named after its part, so that it can be told apart from the others.
+            row.name = "Part" + part.itemid;
+            row.SetData(part);
         }
         rootList.GetComponent<UIGrid>().repositionNow = true;
     }

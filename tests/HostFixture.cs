@@ -17,6 +17,8 @@ public class HostFixture : IDisposable
         ShopModule.loaded = false;
         Request.CheckOnlinePortionsCount = 0;
         CyroNor.TunerLife.RaceState.Reset();
+        Global.challenge_user_network_id = string.Empty;
+        typeof(Player).GetProperty("Data").SetValue(null, null);
         Host.Start();
         SceneLoader.Load("Main");
         Recorder recorder = Scene.Add<Recorder>("Recorder");

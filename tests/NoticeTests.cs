@@ -88,7 +88,7 @@ public class NoticeTests : IDisposable
         HostFixture.Player1001()["returnMoney"] = ExpandoObject.Parse("{\"days\":9,\"moneyRU\":1000,\"moneyEU\":1}");
         UnityEngine.Object.FindObjectOfType<MainApp>().Login();
         Scene.Until(() => Message() == "You were away 9 days. Here are 1,000 RUR and 1 EUR.");
-        Scene.Until(() => HostFixture.Label("MoneyRUR") == "16,000 RUR");
+        Scene.Until(() => HostFixture.Label("MoneyRUR") == "16,500 RUR");
         CloseMessage();
 
         Global.Server.OnLine("{\"type\":\"quest.completed\",\"errorCode\":\"ok\",\"name\":\"x\",\"hasFailed\":true}");

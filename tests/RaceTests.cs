@@ -13,7 +13,6 @@ public class RaceTests : IDisposable
 
     public void Dispose()
     {
-        Global.challenge_user_network_id = string.Empty;
         mHost.Dispose();
     }
 

@@ -65,14 +65,10 @@ public class StartTests : IDisposable
         Assert.Equal("Message", HostFixture.Label("Title"));
 
         GameObject.Find("MessageWindow").SendMessage("Close");
-        GameObject topPanel = GameObject.Find("TopPanelLeft");
-        ExpandoObject challenge = new ExpandoObject();
-        challenge["name"] = "1003";
-        Global.Server.Request("race.challenge", challenge);
+        Example.Program.Run(new[] { "race", "1003" });
         Scene.Until(() => HostFixture.Label("Text") == "The player is offline.");
-        Assert.True(topPanel != null);
+        Assert.Equal("Race", SceneLoader.loadedSceneName);
         GameObject.Find("MessageWindow").SendMessage("Close");
-        Assert.True(topPanel == null);
         Assert.Equal("Main", SceneLoader.loadedSceneName);
         Scene.Until(() => HostFixture.Label("CarName") == "Sparrow GT");
     }

@@ -32,18 +32,25 @@ namespace Services
         public string PhotoAddress = string.Empty;
         private Dictionary<string, DateTime> mMutedAt = new Dictionary<string, DateTime>();
         private List<Session> mSessions = new List<Session>();
+        private DateTime mStarted = DateTime.Now;
 
         private static readonly Dictionary<string, string[]> GarageActions = new Dictionary<string, string[]>
         {
-            { "garage.giveMoney", new[] { "garage.receiveMoney", "moneyRU", "-100", "moneyRU", "100" } },
-            { "garage.giveBeer", new[] { "garage.beerReceived", "moneyRU", "-50", "energy", "10" } },
-            { "garage.punctureTire", new[] { "garage.tirePunctured", "reputation", "5", "reputation", "-5" } },
-            { "garage.callCops", new[] { "garage.copsCalled", "reputation", "5", "moneyRU", "-100" } },
+            { "garage.giveMoney", new[] { "garage.receiveMoney", "moneyRU", "100" } },
+            { "garage.giveBeer", new[] { "garage.beerReceived", "energy", "10" } },
+            { "garage.punctureTire", new[] { "garage.tirePunctured", "reputation", "-5" } },
+            { "garage.callCops", new[] { "garage.copsCalled", "moneyRU", "-100" } },
         };
 
         public GameServer(string worldPath = null)
         {
-            World = ExpandoObject.Parse(File.ReadAllText(worldPath ?? Path.Combine(AppContext.BaseDirectory, "world.json")));
+            World = ReadWorld(worldPath);
+        }
+
+        /// <summary>The state in world.json, as a host that joins a running game server reads its players.</summary>
+        public static ExpandoObject ReadWorld(string worldPath = null)
+        {
+            return ExpandoObject.Parse(File.ReadAllText(worldPath ?? Path.Combine(AppContext.BaseDirectory, "world.json")));
         }
 
         public override void Stop()
@@ -180,6 +187,13 @@ namespace Services
                         Send(session, type, null, "notEnoughEnergy");
                         return;
                     }
+                    // A challenge to a player who is not connected is refused as the challenge's error.
+                    lock (mSessions)
+                        if (request["opponent"] != null && !mSessions.Exists(other => other.player != null && (string)other.player["networkid"] == (string)request["opponent"]))
+                        {
+                            Send(session, "race.challenge", null, "userNotOnline");
+                            return;
+                        }
                     player["energy"] = Convert.ToInt32(player["energy"]) - 10;
                     session.finishTime = 0;
                     if (request["opponent"] == null)
@@ -219,14 +233,25 @@ namespace Services
 
                 case "race.finish":
                     session.finishTime = Convert.ToInt32(request["time"]);
-                    int opponentTime = session.raceWithBot ? session.resultTime : session.raceOpponent.finishTime;
-                    ExpandoObject result = new ExpandoObject();
-                    result["time"] = session.finishTime;
-                    result["opponentTime"] = opponentTime;
-                    result["win"] = opponentTime == 0 || session.finishTime < opponentTime;
-                    Send(session, "race.finished", result);
+                    if (session.raceWithBot)
+                        Finished(session, session.resultTime);
+                    else if (session.raceOpponent.finishTime > 0)
+                    {
+                        // A live race ends when both have finished, and each side gets both times.
+                        Finished(session, session.raceOpponent.finishTime);
+                        Finished(session.raceOpponent, session.finishTime);
+                    }
                     return;
             }
+        }
+
+        private static void Finished(Session session, int opponentTime)
+        {
+            ExpandoObject result = new ExpandoObject();
+            result["time"] = session.finishTime;
+            result["opponentTime"] = opponentTime;
+            result["win"] = session.finishTime < opponentTime;
+            Send(session, "race.finished", result);
         }
 
         /// <summary>When the bot's log reaches the distance, in milliseconds, between its records.</summary>
@@ -364,10 +389,23 @@ namespace Services
             }
         }
 
+        /// <summary>The calendar's events, their time left counted down from the stand-in's start.</summary>
+        private ArrayList Calendar()
+        {
+            ArrayList events = new ArrayList();
+            foreach (ExpandoObject e in (ArrayList)World["calendar"])
+            {
+                ExpandoObject left = e.Clone();
+                left["timeLeft"] = Math.Max(0, Convert.ToInt32(e["timeLeft"]) - (int)(DateTime.Now - mStarted).TotalSeconds);
+                events.Add(left);
+            }
+            return events;
+        }
+
         /// <summary>The price of chip tuning: the calendar's sale price while the sale runs.</summary>
         private int MomentBonusPrice()
         {
-            foreach (ExpandoObject e in (ArrayList)World["calendar"])
+            foreach (ExpandoObject e in Calendar())
                 if ((string)e["name"] == "customize.buyMoment" && Convert.ToInt32(e["timeLeft"]) > 0)
                     return Convert.ToInt32(((ExpandoObject)e["param"])["price"]);
             return Convert.ToInt32(((ExpandoObject)World["settings"])["momentBonusPrice"]);
@@ -430,7 +468,7 @@ namespace Services
                 Chat(session, type, request);
                 return;
             }
-            if (type.StartsWith("race.") && type != "race.challenge")
+            if (type.StartsWith("race."))
             {
                 Race(session, type, request);
                 return;
@@ -449,7 +487,9 @@ namespace Services
                         reply[field] = player[field];
                     reply["chatHost"] = "127.0.0.1";
                     Send(session, type, reply);
-                    Send(session, "user.dailyMoney", ((ExpandoObject)player["dailyMoney"]).Clone());
+                    ExpandoObject daily = (ExpandoObject)player["dailyMoney"];
+                    Pay(player, -Convert.ToInt32(daily["amountRU"]), -Convert.ToInt32(daily["amountEU"]));
+                    Send(session, "user.dailyMoney", daily.Clone());
                     ExpandoObject returned = player["returnMoney"] as ExpandoObject;
                     if (returned != null)
                     {
@@ -499,7 +539,7 @@ namespace Services
                     return;
 
                 case "calendar.events":
-                    reply["events"] = World["calendar"];
+                    reply["events"] = Calendar();
                     Send(session, type, reply);
                     return;
 
@@ -521,11 +561,6 @@ namespace Services
                     player["appPrizesCount"] = Convert.ToInt32(player["appPrizesCount"]) - 1;
                     player["moneyEU"] = Convert.ToInt32(player["moneyEU"]) + 1;
                     Send(session, type);
-                    return;
-
-                case "race.challenge":
-                    ExpandoObject opponent = FindPlayer((string)request["name"]);
-                    Send(session, type, null, opponent == null || !Convert.ToBoolean(opponent["online"]) ? "userNotOnline" : ";)");
                     return;
 
                 case "user.checkOnline":
@@ -587,18 +622,16 @@ namespace Services
                 case "garage.giveBeer":
                 case "garage.punctureTire":
                 case "garage.callCops":
-                    // What the action pushes to the visited, and what it changes for each of the two.
+                    // What the action pushes to the visited and changes for them; only money given also leaves the giver.
                     string[] action = GarageActions[type];
                     ExpandoObject visited = FindPlayer((string)request["name"]);
-                    int cost = action[1] == "moneyRU" ? -Convert.ToInt32(action[2]) : 0;
+                    int cost = type == "garage.giveMoney" ? Convert.ToInt32(action[2]) : 0;
                     if (visited == null || !Pay(player, cost, 0))
                     {
                         Send(session, type, null, visited == null ? "noSuchUser" : "notEnoughMoney");
                         return;
                     }
-                    if (cost == 0)
-                        player[action[1]] = Convert.ToInt32(player[action[1]]) + Convert.ToInt32(action[2]);
-                    visited[action[3]] = Math.Max(0, Convert.ToInt32(visited[action[3]]) + Convert.ToInt32(action[4]));
+                    visited[action[1]] = Math.Max(0, Convert.ToInt32(visited[action[1]]) + Convert.ToInt32(action[2]));
                     Send(session, type);
                     reply["networkid"] = player["networkid"];
                     reply["networktype"] = player["networktype"];
@@ -626,6 +659,15 @@ namespace Services
                         carItem["timeLeft"] = 3600;
                     }
                     Send(session, type);
+                    return;
+
+                case "common/invite.sent":
+                    // The invites the player sent through the social network, kept with the player.
+                    if (player["invites"] == null)
+                        player["invites"] = new ArrayList();
+                    ((ArrayList)player["invites"]).AddRange((ArrayList)request["data"]);
+                    reply["invites"] = player["invites"];
+                    Send(session, type, reply);
                     return;
 
                 case "shop.buy":

@@ -16,19 +16,20 @@ namespace Services
 
         public SocialNetworkType CurrentType = SocialNetworkType.VkWeb;
         public List<string> Posts = new List<string>();
+        public List<string> Invites = new List<string>();
         public int LoginScreensShown;
 
         private string mPhotoAddress;
 
-        /// <summary>The photos' paths in world.json are taken under photoAddress (the resource server).</summary>
-        public StandInSocialNetwork(ExpandoObject world, string photoAddress)
+        /// <summary>The photos' paths in world.json are taken under photoAddress (the resource server); the current user is currentUser or world.json's.</summary>
+        public StandInSocialNetwork(ExpandoObject world, string photoAddress, string currentUser = null)
         {
             mPhotoAddress = photoAddress;
             foreach (ExpandoObject player in (ArrayList)world["players"])
             {
                 AddProfile(player, (string)player["networkid"]);
                 mPlayers.Add((string)player["networkid"]);
-                if ((string)player["networkid"] == (string)((ExpandoObject)world["settings"])["currentUser"])
+                if ((string)player["networkid"] == (currentUser ?? (string)((ExpandoObject)world["settings"])["currentUser"]))
                     mCurrentUser = player;
             }
             foreach (ExpandoObject profile in (ArrayList)world["profiles"])
@@ -82,6 +83,13 @@ namespace Services
         {
             Posts.Add(message + " [" + image.width + "x" + image.height + "]");
             Dispatch(WallPostEvent, "result", true);
+        }
+
+        /// <summary>Keeps the invites and tells whom they went to.</summary>
+        public override void InviteUsers(params string[] ids)
+        {
+            Invites.AddRange(ids);
+            Dispatch(UsersInvitedEvent, "data", new ArrayList(ids));
         }
 
         public override void ShowLoginScreen()

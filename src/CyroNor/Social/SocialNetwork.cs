@@ -43,6 +43,9 @@ namespace CyroNor.Social
         /// <summary>Posts an image to the current user's wall; the answer comes as WallPostEvent.</summary>
         public abstract void WallPost(string message, UnityEngine.Texture2D image);
 
+        /// <summary>Invites friends to the game; the answer comes as UsersInvitedEvent with their ids.</summary>
+        public abstract void InviteUsers(params string[] ids);
+
         /// <summary>Shows the network's own sign-in screen.</summary>
         public abstract void ShowLoginScreen();
 

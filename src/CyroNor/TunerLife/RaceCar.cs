@@ -45,9 +45,11 @@ namespace CyroNor.TunerLife
                 wheel.transform.eulerAngles = new Vector3(0, 0, -(distance / (2 * Mathf.PI * WHEEL_RADIUS) * 360f) % 360f);
         }
 
-        /// <summary>Leans the body back as the car accelerates, more with nitro, easing toward it.</summary>
+        /// <summary>Leans the body back as the car accelerates, more with nitro, easing toward it; the nitro flame goes out with the nitro.</summary>
         public void TiltBody(float speed, float acceleration, bool nitro, float deltaTime)
         {
+            if (!nitro)
+                HideNitroFlame();
             float target = Mathf.Clamp(acceleration * (nitro ? 0.6f : 0.4f), -3f, 3f);
             float angle = body.transform.eulerAngles.z;
             body.transform.eulerAngles = new Vector3(0, 0, angle + (target - angle) * Mathf.Min(1f, 5f * deltaTime));

@@ -45,7 +45,9 @@ namespace LA.Friends
                 }
                 else
                 {
-                    slot.ActivateButtonInvite(true).Init();
+                    UIButtonFriendAdd invite = slot.ActivateButtonInvite(true);
+                    invite.user = user;
+                    invite.Init();
                     slot.name = "~" + user.id;
                 }
             }
