@@ -75,6 +75,14 @@ public class FriendsTests : IDisposable
     }
 
     [Fact]
+    public void InviteTileInvitesTheFriendAndTellsTheServer()
+    {
+        GameObject.Find("Friends/List/~2001/ButtonInvite").SendMessage("OnClick");
+        Scene.Until(() => HostFixture.Player1001()["invites"] != null);
+        Assert.Equal(new object[] { "2001" }, ((ArrayList)HostFixture.Player1001()["invites"]).ToArray());
+    }
+
+    [Fact]
     public void VisitingAFriendShowsTheCarReadOnlyAndActsOnIt()
     {
         GameObject.Find("Friends/List/99/99").SendMessage("SetPopUp");
@@ -82,6 +90,7 @@ public class FriendsTests : IDisposable
         Scene.Until(() => HostFixture.Label("FriendGarage/Panel/Name") == "Mariya Ivanova");
         Assert.Null(GameObject.Find("Gear/GearButtons"));
         Assert.Null(GameObject.Find("ECU/Apply"));
+        Assert.Equal(1f / 6f, GameObject.Find("ECU/Bar1").GetComponent<UISprite>().fillAmount, 3);
 
         GameObject.Find("FriendGarage").SendMessage("GiveMoney");
         Scene.Until(() => HostFixture.Label("MessageWindow/Panel/Text") == "You gave money." && HostFixture.Label("MoneyRUR") == "14,900 RUR");
@@ -93,6 +102,7 @@ public class FriendsTests : IDisposable
         GameObject.Find("FriendGarage").SendMessage("Exit");
         Assert.Null(Player.curFriend);
         Assert.NotNull(GameObject.Find("Gear/GearButtons"));
+        Assert.Equal(1f / 3f, GameObject.Find("ECU/Bar1").GetComponent<UISprite>().fillAmount, 3);
     }
 
     [Fact]

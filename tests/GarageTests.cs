@@ -133,8 +133,7 @@ public class GarageTests : IDisposable
     public void EcuChipsRevertsAndRefusesWithoutMoney()
     {
         Assert.Equal(1f / 3f, GameObject.Find("ECU/Bar1").GetComponent<UISprite>().fillAmount, 3);
-        Request.GetUserInfo();
-        Scene.Until(() => Label("ECU/Price") == "3 EUR");
+        Assert.Equal("3 EUR", Label("ECU/Price"));
         Assert.Equal(1, GameObject.Find("ECU/SaleIcon").transform.childCount);
 
         Click("ECU", "Chip");
@@ -162,7 +161,7 @@ public class GarageTests : IDisposable
         Assert.Equal(new[] { "Installed", "[00ddff]3 EUR", "18,000 RUR" }, Array.ConvertAll(items, i => i.labelPrice.text));
         Assert.Equal("-15 kg", items[2].labelPower.text);
 
-        items[2].Select();
+        Click("Parts/List/Part23", "Select");
         Click("Dialog", "Yes");
         Scene.Until(() => Label("MessageWindow/Panel/Text") == "Not enough money.");
 

@@ -43,7 +43,7 @@ public class RaceTests : IDisposable
 
     private static bool Played(string combo)
     {
-        return GameObject.Find("ShiftComboText/" + combo).GetComponent<TweenScale>().enabled;
+        return Example.Program.Run(new[] { "show", "ShiftComboText/" + combo }).Contains("(playing)");
     }
 
     [Fact]
@@ -77,6 +77,9 @@ public class RaceTests : IDisposable
         Assert.Equal(((int)Mathf.Round(car.Speed * 3.6f)).ToString(), HostFixture.Label("Tachometer/SpeedLabel"));
         Assert.NotEqual(0f, GameObject.Find("Tachometer/Arrow").transform.eulerAngles.z);
         Assert.Null(GameObject.Find("ShiftLamps/Lamp5"));
+        Scene.Until(() => !car.Nitro);
+        Scene.Frames(1);
+        Assert.Null(GameObject.Find("PlayerCar/NitroFlame"));
 
         Scene.Until(() => RaceState.mRaceFinished, 30);
         Scene.Until(() => HostFixture.Label("RaceStart/Result") != string.Empty);
@@ -86,7 +89,7 @@ public class RaceTests : IDisposable
             finish = Example.Host.Game.Received.FindLast(r => (string)r["type"] == "race.finish");
         Assert.True(((ArrayList)finish["log"]).Count >= 4);
         Assert.True(Convert.ToInt32(finish["time100"]) > 0 && Convert.ToInt32(finish["time"]) > Convert.ToInt32(finish["time100"]));
-        Scene.Until(() => SceneLoader.loadedSceneName == "Main" && GameObject.Find("TopPanelLeft") != null);
+        Scene.Until(() => SceneLoader.loadedSceneName == "Main" && HostFixture.Label("Energy") == "70%");
     }
 
     [Fact]
@@ -132,8 +135,10 @@ public class RaceTests : IDisposable
     public void LiveOpponentReportsAreRelayedAndExtrapolated()
     {
         Server peer = HostFixture.Peer("1002");
+        Scene.Until(() => peer.LoggedIn);
         int reports = 0;
-        peer.DataReceived += (e) => { if ((string)e.Data["type"] == "race.report") reports++; };
+        ExpandoObject finished = null;
+        peer.DataReceived += (e) => { if ((string)e.Data["type"] == "race.report") reports++; else if ((string)e.Data["type"] == "race.finished") finished = e.Data; };
         ExpandoObject start = new ExpandoObject();
         start["opponent"] = "1001";
         peer.Request("race.start", start);
@@ -159,6 +164,13 @@ public class RaceTests : IDisposable
         peer.Request("race.report", report);
         Scene.Until(() => RaceState.mOpponentAcceleration == -100f);
         Assert.Equal(0f, RaceState.mOpponentSpeed);
+
+        report["time"] = 20000;
+        peer.Request("race.finish", report);
+        mPlayer.PassedDistance = RaceState.mDistanceLimit;
+        Scene.Until(() => finished != null && HostFixture.Label("RaceStart/Result").StartsWith("You won!"));
+        Assert.Equal(20000, Convert.ToInt32(finished["time"]));
+        Assert.True(Convert.ToInt32(finished["opponentTime"]) > 0 && !Convert.ToBoolean(finished["win"]));
         peer.Close();
     }
 
