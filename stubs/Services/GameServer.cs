@@ -663,10 +663,9 @@ namespace Services
 
                 case "common/invite.sent":
                     // The invites the player sent through the social network, kept with the player.
-                    if (player["invites"] == null)
-                        player["invites"] = new ArrayList();
-                    ((ArrayList)player["invites"]).AddRange((ArrayList)request["data"]);
-                    reply["invites"] = player["invites"];
+                    ArrayList invites = new ArrayList((ArrayList)player["invites"] ?? new ArrayList());
+                    invites.AddRange((ArrayList)request["data"]);
+                    player["invites"] = reply["invites"] = invites;
                     Send(session, type, reply);
                     return;
 
