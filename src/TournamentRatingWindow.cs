@@ -1,6 +1,7 @@
 using System;
 using CyroNor.TunerLife;
 using CyroNor.Utils;
+using UnityEngine;
 
 /// <summary>Shows the running tournament and the time it has left.</summary>
 public class TournamentRatingWindow
@@ -9,6 +10,7 @@ public class TournamentRatingWindow
     {
         if (!Global.Server.Tournament.Available)
             return;
-        UIMessageWindow.Show("TOURNAMENT_HEADER", LocaleManager.GetString("TOURNAMENT_TIME_LEFT").Replace("%time%", Global.TimeToString(Convert.ToInt32(Global.Server.Tournament.Event["timeLeft"]))));
+        int timeLeft = Convert.ToInt32(Global.Server.Tournament.Event["timeLeft"]) - (int)(Time.realtimeSinceStartup - Global.Server.Tournament.ReceivedTime);
+        UIMessageWindow.Show("TOURNAMENT_HEADER", LocaleManager.GetString("TOURNAMENT_TIME_LEFT").Replace("%time%", Global.TimeToString(Math.Max(0, timeLeft))));
     }
 }

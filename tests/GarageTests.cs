@@ -50,8 +50,17 @@ public class GarageTests : IDisposable
     public void TopPanelRightOpensTournamentAndVideoAds()
     {
         Assert.NotNull(GameObject.Find("ButtonTournament"));
-        Click("TopPanelRight", "ShowTournamentWindow");
-        Assert.Equal("The tournament ends in 26:03:04.", Label("MessageWindow/Panel/Text"));
+        Func<int> shownSeconds = () =>
+        {
+            Click("TopPanelRight", "ShowTournamentWindow");
+            string[] time = Label("MessageWindow/Panel/Text").Replace("The tournament ends in ", "").TrimEnd('.').Split(':');
+            Click("MessageWindow", "Close");
+            return int.Parse(time[0]) * 3600 + int.Parse(time[1]) * 60 + int.Parse(time[2]);
+        };
+        int first = shownSeconds();
+        Assert.InRange(first, 26 * 3600, 26 * 3600 + 3 * 60 + 4);
+        System.Threading.Thread.Sleep(1100);
+        Assert.True(shownSeconds() < first);
 
         Assert.Null(GameObject.Find("ButtonVideoAds"));
         Scene.Frames(1, 10.1f);

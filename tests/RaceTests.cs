@@ -171,6 +171,19 @@ public class RaceTests : IDisposable
         Scene.Until(() => finished != null && HostFixture.Label("RaceStart/Result").StartsWith("You won!"));
         Assert.Equal(20000, Convert.ToInt32(finished["time"]));
         Assert.True(Convert.ToInt32(finished["opponentTime"]) > 0 && !Convert.ToBoolean(finished["win"]));
+
+        reports = 0;
+        int sent = Sent("race.report");
+        Global.challenge_user_network_id = string.Empty;
+        SceneLoader.Load("Race");
+        Scene.Until(() => RaceState.mOpponentIsBot);
+        Scene.Until(() => RaceState.mRaceStarted);
+        Scene.Frames(1);
+        Key(KeyCode.UpArrow);
+        Key(KeyCode.N);
+        Scene.Until(() => Sent("race.report") > sent);
+        System.Threading.Thread.Sleep(300);
+        Assert.Equal(0, reports);
         peer.Close();
     }
 

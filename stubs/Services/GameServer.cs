@@ -201,6 +201,7 @@ namespace Services
                         ExpandoObject bot = (ExpandoObject)World["botRace"];
                         ExpandoObject start = RaceStart(player, FindPlayer((string)bot["opponent"]), distance);
                         session.raceWithBot = true;
+                        session.raceOpponent = null;
                         session.resultTime = BotResultTime((ArrayList)bot["log"], distance);
                         ((ExpandoObject)start["opponentCar"])["resultTime"] = session.resultTime;
                         start["bot"] = true;

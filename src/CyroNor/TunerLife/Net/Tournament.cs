@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using CyroNor.Net;
+using UnityEngine;
 
 namespace CyroNor.TunerLife.Net
 {
@@ -13,6 +14,9 @@ namespace CyroNor.TunerLife.Net
         }
 
         public ExpandoObject Event { get; private set; }
+
+        /// <summary>When the last calendar reply arrived, in Time.realtimeSinceStartup seconds.</summary>
+        public float ReceivedTime { get; private set; }
 
         public bool Available
         {
@@ -29,6 +33,7 @@ namespace CyroNor.TunerLife.Net
             if ((string)data["type"] != "calendar.events" || (string)data["errorCode"] != "ok")
                 return;
             Event = null;
+            ReceivedTime = Time.realtimeSinceStartup;
             ArrayList events = data["events"] as ArrayList;
             if (events == null)
                 return;
