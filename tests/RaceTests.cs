@@ -172,13 +172,13 @@ public class RaceTests : IDisposable
         Assert.Equal(20000, Convert.ToInt32(finished["time"]));
         Assert.True(Convert.ToInt32(finished["opponentTime"]) > 0 && !Convert.ToBoolean(finished["win"]));
 
-        reports = 0;
-        int sent = Sent("race.report");
         Global.challenge_user_network_id = string.Empty;
         SceneLoader.Load("Race");
         Scene.Until(() => RaceState.mOpponentIsBot);
         Scene.Until(() => RaceState.mRaceStarted);
         Scene.Frames(1);
+        reports = 0;
+        int sent = Sent("race.report");
         Key(KeyCode.UpArrow);
         Key(KeyCode.N);
         Scene.Until(() => Sent("race.report") > sent);
