@@ -10,7 +10,7 @@ public class TournamentRatingWindow
     {
         if (!Global.Server.Tournament.Available)
             return;
-        int timeLeft = Convert.ToInt32(Global.Server.Tournament.Event["timeLeft"]) - (int)(Time.realtimeSinceStartup - Global.Server.Tournament.ReceivedTime);
+        int timeLeft = Global.Server.Tournament.Event.timeLeft - (int)(Time.realtimeSinceStartup - Global.Server.Tournament.ReceivedTime);
         UIMessageWindow.Show("TOURNAMENT_HEADER", LocaleManager.GetString("TOURNAMENT_TIME_LEFT").Replace("%time%", Global.TimeToString(Math.Max(0, timeLeft))));
     }
 }

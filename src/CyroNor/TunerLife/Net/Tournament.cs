@@ -1,5 +1,3 @@
-using System;
-using System.Collections;
 using CyroNor.Net;
 using UnityEngine;
 
@@ -13,7 +11,7 @@ namespace CyroNor.TunerLife.Net
         {
         }
 
-        public ExpandoObject Event { get; private set; }
+        public DC_GlobalInfo Event { get; private set; }
 
         /// <summary>When the last calendar reply arrived, in Time.realtimeSinceStartup seconds.</summary>
         public float ReceivedTime { get; private set; }
@@ -32,14 +30,8 @@ namespace CyroNor.TunerLife.Net
         {
             if ((string)data["type"] != "calendar.events" || (string)data["errorCode"] != "ok")
                 return;
-            Event = null;
+            Event = DataClass.Parse<DC_Calendar>(data).GetInfo("tournament");
             ReceivedTime = Time.realtimeSinceStartup;
-            ArrayList events = data["events"] as ArrayList;
-            if (events == null)
-                return;
-            foreach (ExpandoObject e in events)
-                if ((string)e["name"] == "tournament" && Convert.ToInt32(e["timeLeft"]) > 0)
-                    Event = e;
         }
     }
 }
