@@ -28,6 +28,7 @@ public class Response : ServerEventQueueMonoBehaviour
 	private bool                      startGame;
 
 	private bool                      chatConnected;
+	private bool                      draining;
 
 	private string                    waitCommand;
 	private List<ExpandoObject>       bufferCommands;
@@ -78,6 +79,7 @@ public class Response : ServerEventQueueMonoBehaviour
 		SocialNetwork.WallPostEvent             -= OnWallPost;
 		SocialNetwork.UsersInvitedEvent         -= OnSocUsersInvited;
 		SocialNetwork.UsersRequestSentEvent     -= OnSocUsersRequestSent;
+		SocialNetwork.ErrorEvent                -= OnSocNetError;
 	}
 
 	void Update()
@@ -136,6 +138,8 @@ public class Response : ServerEventQueueMonoBehaviour
 		{
 			message.title = LocaleManager.GetString("SYSTEM_MESSAGE_HEADER");
 			message.error = error;
+			// The shared message object may still hold an earlier message's text.
+			message.text  = string.Empty;
 
 			Debug.Log(("ERROR: " + error + " IN " + com).SetFormating("color:red;style:b"));
 
@@ -726,9 +730,9 @@ public class Response : ServerEventQueueMonoBehaviour
 				string blob = data["blob"] as string;
 				// The blob is a JSON array of ids turned into a plain comma-separated list by
 				// stripping brackets and quotes. For example, ["1","2"] becomes the ids 1 and 2.
-				// An empty blob gives one empty id.
+				// An empty blob gives no ids.
 				blob = blob.Replace("[", string.Empty).Replace("]", string.Empty).Replace("\"", string.Empty);
-				string[] uid = blob.Split(',');
+				string[] uid = blob.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				OnWebAppFriends(uid);
 				break;
 
@@ -750,10 +754,10 @@ public class Response : ServerEventQueueMonoBehaviour
 			break;
         }
         
-		// Once nothing is awaited, the parked replies are drained in arrival order. A reply
-		// handled during the drain may set waitCommand again, and its own buffering then takes
-		// over.
-		if(waitCommand == string.Empty && bufferCommands.Count > 0)
+		// Once nothing is awaited, the parked replies are drained in arrival order, by one drain
+		// at a time. A reply handled during the drain may set waitCommand again, and its own
+		// buffering then takes over.
+		if(waitCommand == string.Empty && bufferCommands.Count > 0 && !draining)
 			StartCoroutine(StartBufferCommands());
 	}
 
@@ -831,6 +835,7 @@ public class Response : ServerEventQueueMonoBehaviour
 	/// </summary>
 	IEnumerator StartBufferCommands()
 	{
+		draining = true;
 		while(bufferCommands.Count > 0)
 		{
 			ExpandoObject obj = bufferCommands[0];
@@ -839,6 +844,7 @@ public class Response : ServerEventQueueMonoBehaviour
 			
 			yield return new WaitForSeconds(0.5f);
 		}
+		draining = false;
 	}
 
 	void LoadSceneGarage()

@@ -65,6 +65,7 @@ public class UIChat : GameEvent
 
     public override void OnGameEvent(ClientEvent eName, params object[] args)
     {
+        if (player == null) player = Player.instance;
         switch (eName)
         {
             case ClientEvent.SceneSetted:
@@ -97,12 +98,13 @@ public class UIChat : GameEvent
                 break;
             case ClientEvent.ResponseChatGetNetworkInfo:
                 // Messages from authors without network info were parked in tempMsgs. When that
-                // author's info arrives, they are shown. They are flagged first and removed
-                // afterwards because the list can't change while it is being iterated.
+                // author's info arrives, they are shown. They are flagged and removed afterwards;
+                // a copy is walked because AddMessage parks a message again while its author still
+                // has no photo.
                 DC_User user = User.SetNetworkInfo((DC_NetworkInfo)args[0]);
                 if (tempMsgs == null)
                     tempMsgs = new List<DC_ChatAdd>();
-                foreach (DC_ChatAdd msg_temp in tempMsgs)
+                foreach (DC_ChatAdd msg_temp in tempMsgs.ToArray())
                 {
                     if (msg_temp.nid == user.id)
                     {
@@ -301,12 +303,13 @@ public class UIChat : GameEvent
             Muted(data.msg);
         else
         {
-            foreach (UIChatMessageItem item in items)
-            {
-                // The row id is compared through ToString because data.nid is a string.
-                if (item.msg.networkInfo.id.ToString() == data.nid)
-                    item.Mute();
-            }
+            if (items != null)
+                foreach (UIChatMessageItem item in items)
+                {
+                    // The row id is compared through ToString because data.nid is a string.
+                    if (item.msg.networkInfo.id.ToString() == data.nid)
+                        item.Mute();
+                }
             if (MainApp.sound)
                 panel.GetComponent<AudioSource>().Play();
         }
@@ -325,11 +328,12 @@ public class UIChat : GameEvent
         Response.userLogin.muteNote = reason;
         playerMuted = Response.userLogin.isMuted = true;
 
-        foreach (UIChatMessageItem item in items)
-        {
-            if (item.msg.networkInfo.id == player.networkInfo.id && item.msg.networkInfo.networktype == player.networkInfo.networktype)
-                item.Mute();
-        }
+        if (items != null)
+            foreach (UIChatMessageItem item in items)
+            {
+                if (item.msg.networkInfo.id == player.networkInfo.id && item.msg.networkInfo.networktype == player.networkInfo.networktype)
+                    item.Mute();
+            }
 
         if (MainApp.sound) panel.GetComponent<AudioSource>().Play();
     }

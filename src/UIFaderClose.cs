@@ -73,11 +73,8 @@ public class UIFaderClose : GameEvent
 
     public void PanelOff()
     {
-        // Acts only once Hide has cleared shown. The panel is then deactivated and the callbacks
-        // run.
-        if (!click_to_close)
-            return;
-
+        // Acts only once Hide has cleared shown. The panel is then deactivated and, with
+        // click-to-close, the callbacks run.
         if (!shown)
         {
             panel.gameObject.SetActive(false);

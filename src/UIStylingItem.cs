@@ -149,9 +149,9 @@ public class UIStylingItem : MonoBehaviour {
     // item 90 units away from the centre.
     scale.localPosition = new Vector3(maxOff*maxOff*maxDist,0,0);
 
-    // Alpha follows the unclamped scale, squared below 0.3, so far items fade faster; negative
-    // values clamp to 0.
-    widget.alpha = Mathf.Max(0.0f,(scaleColor >= 0.3f) ? scaleColor : scaleColor*scaleColor);
+    // Alpha follows the unclamped scale, squared below 0.3 with its sign kept, so far items fade
+    // faster; negative values clamp to 0.
+    widget.alpha = Mathf.Max(0.0f,(scaleColor >= 0.3f) ? scaleColor : scaleColor*Mathf.Abs(scaleColor));
     // The button fades in between scale 0.8 and 0.9 and is fully opaque above that.
     mButtonWidget.alpha = (scaleVal > 0.9f) ? 1.0f : Mathf.Max(0.0f,(scaleVal-0.8f)/0.1f);
   }

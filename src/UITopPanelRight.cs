@@ -32,7 +32,7 @@ public class UITopPanelRight : GameEvent {
   void OnApplicationPause(bool paused) {
     if(paused)
       StopCheckAdsAvailableCoroutine();
-    else
+    else if(buttonVideoAds != null)
       _CheckAdsAvailableCoroutine = StartCoroutine(CheckAdsAvailableCoroutine(0.0f));
   }
 

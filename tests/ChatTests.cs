@@ -84,6 +84,17 @@ public class ChatTests : IDisposable
         Assert.Equal("Dima Kozlov", Rows()[2].labelName.text);
         stranger.Close();
 
+        List<string> errors = new List<string>();
+        Action<string> log = (line) => { if (line.StartsWith("Exception")) errors.Add(line); };
+        Debug.LogReceived += log;
+        int asked = Sent("chat.getNetworkInfo");
+        Global.Server.OnLine("{\"type\":\"chat.add\",\"errorCode\":\"ok\",\"nid\":\"555\",\"nt\":\"VkWeb\",\"text\":\"no photo\"}");
+        Global.Server.OnLine("{\"type\":\"chat.getNetworkInfo\",\"errorCode\":\"ok\",\"networkInfo\":{\"id\":\"555\",\"networktype\":\"VkWeb\"}}");
+        Scene.Until(() => Sent("chat.getNetworkInfo") == asked + 2);
+        Scene.Frames(5);
+        Debug.LogReceived -= log;
+        Assert.Empty(errors);
+
         chat.SelectGroup0();
         Scene.Until(() => Global.Server.Chat.ChannelID == 0 && Rows().Length == 1);
         Assert.Equal("How do I shift?", Rows()[0].labelMessage.text);

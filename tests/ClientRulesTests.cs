@@ -167,7 +167,7 @@ public class ClientRulesTests
         GameEventDispatcher.GameEvent(ClientEvent.FaderHide);
         Scene.Frames(10);
         Assert.Equal(2, calls);
-        Assert.True(fader.panel.gameObject.activeSelf);
+        Assert.False(fader.panel.gameObject.activeSelf);
     }
 
     [Fact]

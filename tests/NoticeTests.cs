@@ -102,6 +102,14 @@ public class NoticeTests : IDisposable
         Scene.Until(() => Message() == "Your garage is full. Buy another car slot.");
         CloseMessage();
         Assert.Contains("ErrorCodeTooManyCars", mHost.Events);
+        Global.Server.OnLine("{\"type\":\"chat.say\",\"errorCode\":\"muted\"}");
+        Scene.Frames(5);
+        Assert.Null(Message());
+
+        Global.Server.OnLine("{\"type\":\"chat.muted\",\"errorCode\":\"ok\",\"msg\":\"spam\"}");
+        UIChat chat = UnityEngine.Object.FindObjectOfType<UIChat>();
+        Scene.Until(() => chat.labelMute.text == "spam");
+        Assert.Equal(1, chat.panel.GetComponent<AudioSource>().playCount);
 
         Global.Server.OnLine("{\"type\":\"race.start\",\"errorCode\":\"notEnoughEnergy\"}");
         Scene.Until(() => Message() == "You are out of energy. Rest a while.");

@@ -96,7 +96,14 @@ public class RaceTests : IDisposable
     public void RevLimiterHoldsTheRpmAndBreaksTheCombo()
     {
         StartRace();
+        typeof(CarPlayerController).GetField("mShiftLampInstalled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(mPlayer, true);
+        mPlayer.CarParams.ShiftRPMs[0] = 5000;
         Key(KeyCode.UpArrow);
+        Scene.Frames(1);
+        Scene.Until(() => mPlayer.CarParams.RPM > 5400);
+        Scene.Frames(1);
+        Assert.True(mPlayer.CarParams.RPM < 6800);
+        Assert.NotNull(GameObject.Find("ShiftLamps/Lamp7"));
         Scene.Until(() => mPlayer.CarParams.CalculatedRPM >= mPlayer.CarParams.MaxRPM);
         Assert.Equal(mPlayer.CarParams.MaxRPM, mPlayer.CarParams.RPM);
         mPlayer.GearDown();
@@ -158,6 +165,7 @@ public class RaceTests : IDisposable
         peer.Request("race.report", report);
         Scene.Until(() => RaceState.mOpponentDistance > 10f);
         Assert.InRange(RaceState.mOpponentSpeed, 12.9f, 13.2f);
+        Assert.True(RaceState.mOpponentAccelAccel > 0);
         Assert.Equal(RaceState.mOpponentDistance, RaceState.mOpponentVisualDistance);
 
         report["acceleration"] = -100f;

@@ -76,9 +76,14 @@ public class StartTests : IDisposable
     [Fact]
     public void OffersCompleteTheAppPrize()
     {
-        bool completed = false;
+        bool completed = false, failed = false;
         Global.Server.AppPrizesComplete += (e) => completed = true;
+        Global.Server.AppPrizesFailed += (e) => failed = true;
         Assert.True(Global.Server.Offers.Available);
+        HostFixture.Player1001()["appPrizesCount"] = 0;
+        Global.Server.Offers.FinishAppPrizes();
+        Scene.Until(() => failed);
+        HostFixture.Player1001()["appPrizesCount"] = 1;
         Global.Server.Offers.FinishAppPrizes();
         Scene.Until(() => completed && HostFixture.Label("MoneyEUR") == "21 EUR");
         Assert.False(Global.Server.Offers.Available);

@@ -545,6 +545,11 @@ namespace Services
                     return;
 
                 case "appPrizes.start":
+                    if (Convert.ToInt32(player["appPrizesCount"]) < 1)
+                    {
+                        Send(session, type, null, "maxAmountReached");
+                        return;
+                    }
                     session.appPrizesToken = Guid.NewGuid().ToString("N");
                     reply["token"] = session.appPrizesToken;
                     Send(session, type, reply);

@@ -71,7 +71,7 @@ namespace CyroNor.TunerLife
 				// CompensateReportLag.
 				float current_time = Convert.ToSingle(obj.Data["time"]);
 				float delta_time = (current_time-mPrevReportTime)*0.001f;
-				RaceState.mOpponentAccelAccel = (mPrevReportAcceleration-RaceState.mOpponentAcceleration)/delta_time;
+				RaceState.mOpponentAccelAccel = (RaceState.mOpponentAcceleration-mPrevReportAcceleration)/delta_time;
 
 				mPrevReportTime	= current_time;
 				mPrevReportAcceleration = RaceState.mOpponentAcceleration;

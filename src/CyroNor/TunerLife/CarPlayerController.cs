@@ -302,9 +302,8 @@ namespace CyroNor.TunerLife
 			{
 				yield return null;
 				time += Time.deltaTime;
-				// Lerp gets the raw elapsed time, so the filler empties over one second whatever
-				// nitroButtonAnimationTime is.
-				nitroButtonAnimationFiller.fillAmount = Mathf.Lerp(1.0f, 0, time);
+				// The filler empties over nitroButtonAnimationTime.
+				nitroButtonAnimationFiller.fillAmount = Mathf.Lerp(1.0f, 0, time/nitroButtonAnimationTime);
 			}
 
 		}
@@ -433,8 +432,8 @@ namespace CyroNor.TunerLife
 			
 			if(mShiftLampSprites != null && mShiftLampInstalled)
 			{
-				// In neutral or first gear the last shift RPM is used.
-				int gear_index = mCarParams.Gear > 1 ? (mCarParams.Gear-1) : (mCarParams.NumGears-1);
+				// In neutral or first gear the first gear's shift RPM is used, as GearUp does.
+				int gear_index = mCarParams.Gear > 1 ? (mCarParams.Gear-1) : 0;
 				int shiftRPM = mCarParams.ShiftRPMs[gear_index];
 
 				// Example: shift 7000 with max 8000 gives 7000-max(1000,3000) = 4000 to 6850;

@@ -47,7 +47,7 @@ namespace CyroNor.TunerLife
                 return Math.Max(1, level - 1);
             }
 
-            return rating > 0 ? 1 : 0;
+            return rating > 0 ? 199 : 0;
         }
 
         public static int CalculateUserLevelLimit(int level)

@@ -87,14 +87,18 @@ namespace CyroNor.TunerLife.Net
         
         private void OnAppPrizesStart(ExpandoObject data)
         {
+            mAppPrizesWaitingToken = false;
             if ((string)data["errorCode"] == "ok")
             {
                 mAppPrizesToken = Convert.ToString(data["token"]);
-                mAppPrizesWaitingToken = false;
                 if (mAppPrizesCompleteWaitingToken)
                 {
                     FinishAppPrizes();
                 }
+            }
+            else
+            {
+                mServer.DispatchEvent(mServer.AppPrizesFailed, data);
             }
         }
         
