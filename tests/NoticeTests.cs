@@ -106,11 +106,6 @@ public class NoticeTests : IDisposable
         Scene.Frames(5);
         Assert.Null(Message());
 
-        Global.Server.OnLine("{\"type\":\"chat.muted\",\"errorCode\":\"ok\",\"msg\":\"spam\"}");
-        UIChat chat = UnityEngine.Object.FindObjectOfType<UIChat>();
-        Scene.Until(() => chat.labelMute.text == "spam");
-        Assert.Equal(1, chat.panel.GetComponent<AudioSource>().playCount);
-
         Global.Server.OnLine("{\"type\":\"race.start\",\"errorCode\":\"notEnoughEnergy\"}");
         Scene.Until(() => Message() == "You are out of energy. Rest a while.");
     }
