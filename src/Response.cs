@@ -138,7 +138,8 @@ public class Response : ServerEventQueueMonoBehaviour
 		{
 			message.title = LocaleManager.GetString("SYSTEM_MESSAGE_HEADER");
 			message.error = error;
-			// The shared message object may still hold an earlier message's text.
+			// The shared message object is reused for every message. Its text is cleared first, so
+			// an error without its own text shows nothing instead of a stale message.
 			message.text  = string.Empty;
 
 			Debug.Log(("ERROR: " + error + " IN " + com).SetFormating("color:red;style:b"));
@@ -329,10 +330,6 @@ public class Response : ServerEventQueueMonoBehaviour
 			if(message != null && !string.IsNullOrEmpty(message.text))
 			{
 				GameEventDispatcher.GameEvent(ClientEvent.WindowMessageShow, message);
-				// The shared message object is reused for every error. Its text is cleared after
-				// showing, so a later error without its own text shows nothing instead of a stale
-				// message.
-				message.text = string.Empty;
 			}
 
 			return;

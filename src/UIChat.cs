@@ -76,7 +76,6 @@ public class UIChat : GameEvent
                     Hide();
                 break;
             case ClientEvent.ResponseUserList:
-                if (player == null) player = Player.instance;
                 // The moderator and muted flags are static and are set before SetMessages runs.
                 // Each row's SetData reads playerModer, and SetMessages reads playerMuted.
                 playerModer = player.userInfo.isModerator;
