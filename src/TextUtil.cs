@@ -29,9 +29,7 @@ public class TextUtil {
 	{
 		if (data.priceEU==0)
 		{
-			float p;
-			p = data.priceRU;
-			return GetPriceInt((int)p);
+			return GetPriceInt(data.priceRU);
 		}
 		return GetPriceEUR(data.priceEU);
 	}
@@ -89,14 +87,12 @@ public class TextUtil {
 	
 	public static string GetCarSlotPrice(DC_UserInfo data)
     {
-        string price = data.carSlotPrice.ToString("N", CyroNor.TunerLife.Global.MoneyFormatter) + " " + CyroNor.Utils.LocaleManager.GetString("MONEY_EUR");
-        return price;
+        return data.carSlotPrice.ToString("N", CyroNor.TunerLife.Global.MoneyFormatter) + " " + CyroNor.Utils.LocaleManager.GetString("MONEY_EUR");
     }
     
 	public static string GetPCS(DC_ShopCar data)
 	{
-		int p = data.amount;
-		if (p>0)
+		if (data.amount>0)
 			return CyroNor.Utils.LocaleManager.GetString("CARSHOP_PCS").Replace("%value%", data.amount.ToString());
 		return string.Empty;
 	}

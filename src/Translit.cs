@@ -26,15 +26,10 @@ public class Translit
     public static string Transliterate(string str)
     {
         string res = string.Empty;
+        for(int i = 0; i < str.Length; i++)
         {
-            int i;
-            string c;
-            int len = str.Length;
-            for(i = 0; i < len; i++)
-            {
-                c = str.Substring(i, 1);
-                res += mTranslitDictionary.ContainsKey(c) ? mTranslitDictionary[c] : c;
-            }
+            string c = str.Substring(i, 1);
+            res += mTranslitDictionary.ContainsKey(c) ? mTranslitDictionary[c] : c;
         }
         return res;
     }

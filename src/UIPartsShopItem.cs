@@ -64,7 +64,7 @@ public class UIPartsShopItem : MonoBehaviour
         // Prices in the EUR currency get a colour prefix so they read apart from the other
         // currency.
         if(!string.IsNullOrEmpty(labelPrice.text) && labelPrice.text.Contains(LocaleManager.GetString("MONEY_EUR")))
-            labelPrice.text = "[00ddff]" + labelPrice.text;
+            labelPrice.text = Global.EUR_COLOR_TEXT + labelPrice.text;
 
         if(part.attrs.enginePower > 0)
         {

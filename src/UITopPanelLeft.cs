@@ -79,7 +79,7 @@ public class UITopPanelLeft : GameEvent {
 
     labelLevel.text      = LocaleManager.GetString("TOPPANEL_LEVEL")+" "+lvl;
 
-    barReputation.value  = (float)((float)(playerData.userInfo.reputation-repPrev)/(float)(repNext-repPrev));
+    barReputation.value  = (float)(playerData.userInfo.reputation-repPrev)/(repNext-repPrev);
     // Values of 10000 and up are shown in thousands with integer division, so 12345 reads "12K".
     labelReputation.text = ((playerData.userInfo.reputation < 10000) ? playerData.userInfo.reputation+"" : Mathf.RoundToInt((playerData.userInfo.reputation/1000))+"K") + " / " + ((repNext < 10000) ? repNext+"" : Mathf.RoundToInt((repNext/1000))+"K");
 

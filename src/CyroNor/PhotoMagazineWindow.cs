@@ -18,14 +18,9 @@ namespace CyroNor
 		
 		public	PhotoMagazineContent	content	= null;
 		
-		public PhotoMagazineWindow () 
-		{
-		}
-
 		public static void Show()
 		{
-			GameObject go = UIDialogWindow.Show(PREFAB_PATH, true);
-			UIDialogWindow dialog = go.GetComponent<UIDialogWindow>();
+			UIDialogWindow.Show(PREFAB_PATH, true);
 		}
 
 		public void Hide()

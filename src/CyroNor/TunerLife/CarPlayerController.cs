@@ -445,7 +445,7 @@ namespace CyroNor.TunerLife
 				{
 					// Lamps 1..4 fill in steps over the lower band; 5 is just before the shift
 					// point, 6 the perfect window above it, 7 over-revving.
-					SetShiftLampState((uint)Mathf.Ceil(4 * (((float)(mCarParams.RPM - shiftLampMinRPM))/((float)(shiftLampMaxRPM - shiftLampMinRPM)))));
+					SetShiftLampState((uint)Mathf.Ceil(4 * ((mCarParams.RPM - shiftLampMinRPM)/(shiftLampMaxRPM - shiftLampMinRPM))));
 				}
 				else if(mCarParams.RPM >= shiftLampMaxRPM && mCarParams.RPM <= shiftRPM)
 				{
