@@ -934,7 +934,7 @@ public class Response : ServerEventQueueMonoBehaviour
 
 	private void OnWebAppFriendsProfiles(DataEventArgs e)
 	{
-		bool requestChekOnline = false;
+		bool requestCheckOnline = false;
 		foreach(SocialUserProfile netProfile in (IList)e.Data["data"])
 		{
 			DC_User user = User.SetUser(netProfile, false, true);
@@ -942,13 +942,13 @@ public class Response : ServerEventQueueMonoBehaviour
 			{
 				user.friend = true;
 				user.friendApp = true;
-				requestChekOnline = true;
+				requestCheckOnline = true;
 			}
 		}
 		
 		// The profile listener stays subscribed until a batch containing at least one known friend
 		// arrives.
-		if(requestChekOnline)
+		if(requestCheckOnline)
 		{
 			SocialNetwork.ProfilesEvent -= OnWebAppFriendsProfiles;
 			Request.UserCheckOnline(new DC_CheckOnlineSend() { list = mWebFriendsUids });

@@ -92,8 +92,8 @@ public class UIChat : GameEvent
                 Mute(mute);
                 break;
             case ClientEvent.ResponseChatMuted:
-                string mutevar = ((ExpandoObject)args[0])["msg"] as string;
-                Muted(mutevar);
+                string reason = ((ExpandoObject)args[0])["msg"] as string;
+                Muted(reason);
                 break;
             case ClientEvent.ResponseChatGetNetworkInfo:
                 // Messages from authors without network info were parked in tempMsgs. When that
@@ -237,10 +237,10 @@ public class UIChat : GameEvent
         // removed, leaving 30.
         if (items.Count > maxMessages)
         {
-            int grater = items.Count - maxMessages;
-            for (int i = 0; i < grater; i++)
+            int excess = items.Count - maxMessages;
+            for (int i = 0; i < excess; i++)
                 Destroy(items[i].gameObject);
-            items.RemoveRange(0, grater);
+            items.RemoveRange(0, excess);
         }
 
         rootList.GetComponent<UIGrid>().repositionNow = true;

@@ -108,7 +108,7 @@ public class UIStyling : GameEvent {
     if(items == null)
       return;
 
-    bool activedSetted = false;
+    bool endPositionSet = false;
 
     foreach(UIStylingItem item in items)
     {
@@ -125,7 +125,7 @@ public class UIStyling : GameEvent {
 
         rootItems.parent.GetComponent<SpringPanel>().target = pos;
         rootItems.parent.GetComponent<SpringPanel>().enabled = true;
-        activedSetted = true;
+        endPositionSet = true;
       }
 
       if(curState == StylingState.Disks)
@@ -148,7 +148,7 @@ public class UIStyling : GameEvent {
           rootItems.parent.GetComponent<SpringPanel>().target = pos;
           rootItems.parent.GetComponent<SpringPanel>().enabled = true;
 
-          activedSetted = true;
+          endPositionSet = true;
         }
       }
 
@@ -157,7 +157,7 @@ public class UIStyling : GameEvent {
     }
 
     // set first end position
-    if(!activedSetted)
+    if(!endPositionSet)
     {
       Vector3 pos = items[0].transform.localPosition;
       pos.x = -pos.x;

@@ -227,7 +227,7 @@ namespace CyroNor.TunerLife.Net
                 }
                 catch (Exception ex)
                 {
-                    Debug.Log("Chat chennel change error: " + ex.Message);
+                    Debug.Log("Chat channel change error: " + ex.Message);
                 }
             }
         }
