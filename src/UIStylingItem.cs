@@ -84,7 +84,7 @@ public class UIStylingItem : MonoBehaviour {
     }
     else
 		{
-      Debug.Log(new string[]{"Error shopItem loader :"+url});
+      Debug.Log("Error shopItem loader :"+url);
 		}
   }
 

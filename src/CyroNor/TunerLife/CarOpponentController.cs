@@ -36,7 +36,7 @@ namespace CyroNor.TunerLife
 
 		internal void InitRace()
 		{
-			Debug.Log(new string[]{"[CarOpponentController] InitRace"});
+			Debug.Log("[CarOpponentController] InitRace");
 
 			mPassedDistance = 0f;
 
