@@ -5,8 +5,6 @@ namespace CyroNor.TunerLife
     /// <summary>The car's look in a race: model, colour, disks, vinyl, wheels, body tilt and nitro flame.</summary>
     public class RaceCar : MonoBehaviour
     {
-        private const float WHEEL_RADIUS = 0.32f;
-
         public UITexture body;
         public UITexture vinyl;
         public UITexture[] wheels;
@@ -42,7 +40,7 @@ namespace CyroNor.TunerLife
         public void RotateWheels(float distance)
         {
             foreach (UITexture wheel in wheels)
-                wheel.transform.eulerAngles = new Vector3(0, 0, -(distance / (2 * Mathf.PI * WHEEL_RADIUS) * 360f) % 360f);
+                wheel.transform.eulerAngles = new Vector3(0, 0, -(distance / (2 * Mathf.PI * RaceCarParameters.WHEEL_RADIUS) * 360f) % 360f);
         }
 
         /// <summary>Leans the body back as the car accelerates, more with nitro, easing toward it; the nitro flame goes out with the nitro.</summary>

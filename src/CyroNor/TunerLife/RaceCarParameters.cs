@@ -7,7 +7,7 @@ namespace CyroNor.TunerLife
     /// <summary>The car model of a race: gears, RPM, torque, mass and nitro, integrated step by step.</summary>
     public class RaceCarParameters
     {
-        private const float WHEEL_RADIUS = 0.32f;
+        internal const float WHEEL_RADIUS = 0.32f;
         private const float FINAL_DRIVE = 3.7f;
         private const float DRAG = 0.4f;
         private const float KMH_100 = 100f / 3.6f;
