@@ -52,11 +52,13 @@ namespace CyroNor.TunerLife
             RaceState.Reset();
             RaceState.mDistanceLimit = Convert.ToSingle(data["distance"]);
             RaceState.mOpponentIsBot = Convert.ToBoolean(data["bot"]);
-            ExpandoObject car = Global.Server.Race.CarOpponent;
-            opponentCar.Init(Convert.ToInt32(car["modelID"]), Convert.ToInt32(car["colorID"]), Convert.ToInt32(car["diskID"]), Global.Server.Race.OpponentUserID, Convert.ToInt32(car["vinylID"]));
             player.InitRace();
             if (RaceState.mOpponentIsBot)
             {
+                // The bot's InitRace only places the vinyl on a car built here; a live
+                // opponent's InitRace builds the car itself.
+                ExpandoObject car = Global.Server.Race.CarOpponent;
+                opponentCar.Init(Convert.ToInt32(car["modelID"]), Convert.ToInt32(car["colorID"]), Convert.ToInt32(car["diskID"]), Global.Server.Race.OpponentUserID, Convert.ToInt32(car["vinylID"]));
                 BotController bot = opponentCar.GetComponent<BotController>();
                 bot.mBotLog = (ArrayList)data["botLog"];
                 bot.InitRace();
